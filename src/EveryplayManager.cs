@@ -1,0 +1,75 @@
+using UnityEngine;
+
+public class EveryplayManager : MonoBehaviour
+{
+
+    private System.Action _callback;
+    private bool _campaignsAvailable;
+
+    static EveryplayManager m_instance = null;
+
+    public static EveryplayManager Instance
+    {
+        get
+        {
+            return m_instance;
+        }
+    }
+    void Awake ()
+    {
+
+    }
+
+    public void ApplifierImpactCampaignsAvailable ()
+    {
+        Debug.Log ("IMPACT: CAMPAIGNS READY!");
+        _campaignsAvailable = true;
+    }
+
+    public void ApplifierImpactCampaignsFetchFailed ()
+    {
+        Debug.Log ("IMPACT: CAMPAIGNS FETCH FAILED!");
+    }
+
+    public void ApplifierImpactOpen ()
+    {
+        Debug.Log ("IMPACT: OPEN!");
+    }
+
+    public void ApplifierImpactClose ()
+    {
+        Debug.Log ("IMPACT: CLOSE!");
+    }
+
+    public void ApplifierImpactVideoCompleted (string rewardItemKey, bool skipped)
+    {
+        Debug.Log ("IMPACT: VIDEO COMPLETE : " + rewardItemKey + " - " + skipped);
+
+        // This runs for skipped videos too. The callback stays set, so a later completion runs it
+        // again.
+        if (_callback != null) {
+            _callback ();
+        }
+    }
+
+    public void ApplifierImpactVideoStarted ()
+    {
+        Debug.Log ("IMPACT: VIDEO STARTED!");
+    }
+
+    public void ShowVideo (System.Action cb)
+    {
+        Debug.Log ("ShowVideo " + _campaignsAvailable.ToString ());
+        // Without available campaigns the callback is dropped and never runs.
+        if (_campaignsAvailable) {
+            _callback = cb;
+        }
+    }
+
+    public void ShowVideo2 ()
+    {
+        Debug.Log ("ShowVideo2 " + _campaignsAvailable.ToString ());
+        if (_campaignsAvailable) {
+        }
+    }
+}
