@@ -37,3 +37,12 @@ public class FAnimation
         frames = new List<FFrame>();
     }
 }
+
+/// <summary>
+/// An action run when an animation reaches the given frame.
+/// </summary>
+public class FrameEvent
+{
+    public int frame;
+    public System.Action action;
+}

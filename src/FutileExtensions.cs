@@ -11,7 +11,7 @@ public static class FutileExtensions {
 		}
 	}
 	
-	public static void ChangeElement(this FAnimatedSprite sprite, string elementname)
+	public static void ChangeElement(this FAnimatedSpriteInstance sprite, string elementname)
 	{
 		((FSprite)sprite).ChangeElement(elementname);
 	}

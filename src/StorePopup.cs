@@ -295,7 +295,7 @@ public class StorePopup : MonoBehaviour, FSingleTouchableInterface, FCapturedTou
 		ConsoleLog.Log("OnPurchase" + productid);
 		IAP.Instance.Buy(productid, delegate(IAP.eTransactionResult tr) {
 			
-			if(tr == IAP.eTransactionResult.PURCHASED)
+			if(tr == IAP.eTransactionResult.Succeeded)
 			{
 				switch(productid)
 				{
