@@ -1,0 +1,166 @@
+// Stand-in for the Futile 2D renderer (FSprite, FSliceSprite, FRepeatSprite, FFacetType, FUnityParticleSystemNode): plain replacement, nothing is drawn.
+using System;
+using UnityEngine;
+
+public class FFacetType
+{
+    public static FFacetType defaultFacetType = new FFacetType("Quad");
+
+    internal readonly string name;
+
+    FFacetType(string name)
+    {
+        this.name = name;
+    }
+}
+
+public class FSprite : FNode
+{
+    protected FAtlasElement _element;
+    protected FFacetType _facetType;
+    protected float _anchorX = 0.5f;
+    protected float _anchorY = 0.5f;
+    protected Color _color = Color.white;
+    protected Rect _textureRect;
+    protected Rect _localRect;
+    protected bool _isAlphaDirty;
+    protected bool _isMeshDirty;
+    bool _mirror;
+
+    protected FSprite()
+    {
+    }
+
+    public FSprite(string elementName)
+    {
+        Init(FFacetType.defaultFacetType, Futile.atlasManager.GetElementWithName(elementName), 1);
+    }
+
+    protected void Init(FFacetType facetType, FAtlasElement element, int numberOfFacetsNeeded)
+    {
+        _facetType = facetType;
+        _element = element;
+        _isMeshDirty = true;
+        UpdateLocalVertices();
+    }
+
+    // Unscaled size of what the sprite shows: the element's size for a plain sprite.
+    protected virtual float contentWidth { get { return _element != null ? _element.width : 0f; } }
+    protected virtual float contentHeight { get { return _element != null ? _element.height : 0f; } }
+
+    public virtual void UpdateLocalVertices()
+    {
+        float w = contentWidth, h = contentHeight;
+        _textureRect = new Rect(-_anchorX * w, -_anchorY * h, w, h);
+        _localRect = _textureRect;
+        _isMeshDirty = true;
+    }
+
+    public virtual void HandleElementChanged()
+    {
+        UpdateLocalVertices();
+    }
+
+    public override void Redraw(bool shouldForceDirty, bool shouldUpdateDepth)
+    {
+        _isAlphaDirty = false;
+        _isMeshDirty = false;
+    }
+
+    public FAtlasElement element
+    {
+        get { return _element; }
+        set
+        {
+            if (_element == value) return;
+            _element = value;
+            UpdateLocalVertices();
+        }
+    }
+
+    public float anchorX { get { return _anchorX; } set { _anchorX = value; UpdateLocalVertices(); } }
+    public float anchorY { get { return _anchorY; } set { _anchorY = value; UpdateLocalVertices(); } }
+
+    public virtual float width
+    {
+        get { return _scaleX * contentWidth; }
+        set { scaleX = contentWidth != 0 ? value / contentWidth : 0f; }
+    }
+
+    public virtual float height
+    {
+        get { return _scaleY * contentHeight; }
+        set { scaleY = contentHeight != 0 ? value / contentHeight : 0f; }
+    }
+
+    public Color color { get { return _color; } set { _color = value; _isAlphaDirty = true; } }
+
+    public Rect textureRect { get { return _textureRect; } }
+    public Rect localRect { get { return _localRect; } }
+
+    // Shows the element flipped left to right.
+    public bool Mirror { get { return _mirror; } set { _mirror = value; _isMeshDirty = true; } }
+}
+
+public class FSliceSprite : FSprite
+{
+    protected float _width, _height;
+    protected float _insetTop, _insetRight, _insetBottom, _insetLeft;
+
+    public FSliceSprite(string elementName, float width, float height, float insetTop, float insetRight, float insetBottom, float insetLeft)
+    {
+        _width = width;
+        _height = height;
+        _insetTop = insetTop;
+        _insetRight = insetRight;
+        _insetBottom = insetBottom;
+        _insetLeft = insetLeft;
+        Init(FFacetType.defaultFacetType, Futile.atlasManager.GetElementWithName(elementName), 9);
+    }
+
+    protected override float contentWidth { get { return _width; } }
+    protected override float contentHeight { get { return _height; } }
+
+    public override float width { get { return _width; } set { _width = value; UpdateLocalVertices(); } }
+    public override float height { get { return _height; } set { _height = value; UpdateLocalVertices(); } }
+}
+
+public class FRepeatSprite : FSprite
+{
+    protected float _width, _height;
+    protected float _scrollX, _scrollY;
+
+    public FRepeatSprite(string elementName, float width, float height)
+    {
+        _width = width;
+        _height = height;
+        Init(FFacetType.defaultFacetType, Futile.atlasManager.GetElementWithName(elementName), 1);
+    }
+
+    protected override float contentWidth { get { return _width; } }
+    protected override float contentHeight { get { return _height; } }
+
+    public override float width { get { return _width; } set { _width = value; UpdateLocalVertices(); } }
+    public override float height { get { return _height; } set { _height = value; UpdateLocalVertices(); } }
+
+    public float scrollX { get { return _scrollX; } set { _scrollX = value; _isMeshDirty = true; } }
+    public float scrollY { get { return _scrollY; } set { _scrollY = value; _isMeshDirty = true; } }
+}
+
+public class FUnityParticleSystemNode : FNode
+{
+    readonly GameObject _gameObject;
+    readonly bool _shouldDestroyOnRemoveFromStage;
+
+    public FUnityParticleSystemNode(GameObject gameObject, bool shouldDestroyOnRemoveFromStage)
+    {
+        _gameObject = gameObject;
+        _shouldDestroyOnRemoveFromStage = shouldDestroyOnRemoveFromStage;
+    }
+
+    public override void HandleRemovedFromStage()
+    {
+        base.HandleRemovedFromStage();
+        if (_shouldDestroyOnRemoveFromStage && _gameObject != null) UnityEngine.Object.Destroy(_gameObject);
+    }
+}
