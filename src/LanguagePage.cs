@@ -55,7 +55,8 @@ using UnityEngine;
 		{			
 			Destroy (this.gameObject);
 			GameObject go = EntityFactory.CreatePage (Main.Instance.gameObject, "OptionsPopup");
-			Main.Instance.GoToPage (go, PageTransitionType.Immediate);
+			Main.Instance.GoToPage (Main.Instance.Gamepage, PageTransitionType.Immediate);
+			go.GetComponent<OptionsPopup> ().Show ();
 		}
 		
 		void OnBtnBack ()
