@@ -1,0 +1,56 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PagesTests
+{
+    static void TapLabel(Play play, string text)
+    {
+        var label = play.Nodes().Last(n => n.node is FLabel l && l.text == text);
+        play.Tap(label.x, label.y);
+    }
+
+    [Fact]
+    public void LanguagePageSwitchesTheLanguageAndBackShowsOptionsOverTheRebuiltRoad()
+    {
+        var play = new Play();
+        var main = global::Main.Instance;
+        var oldroad = main.Gamepage;
+        main.GoToPage(EntityFactory.CreatePage(main.gameObject, "LanguagePage"));
+        play.Wait(0.1f);
+        TapLabel(play, "FRANÇAIS");
+        Assert.Equal(LanguageCode.FR, Language.CurrentLanguage());
+        play.Tap("btnclose.png");
+        play.Wait(0.6f);
+        Assert.NotEqual(oldroad, main.Gamepage);
+        Assert.Contains("Options", play.Labels());
+        Assert.Contains("roadtile", play.Sprites());
+        Assert.DoesNotContain("FRANÇAIS", play.Labels());
+        play.Tap("btnclose.png");
+        play.Tap(30, 60);
+        play.Wait(1f);
+        Assert.True(int.Parse(Play.Field<FDFontLabel>(play.Page, "labelscore").text) > 0);
+        Assert.DoesNotContain("Exception", play.Output.ToString());
+    }
+
+    [Fact]
+    public void CreditsShowTheirTextsOpenTheStudioSitesAndClose()
+    {
+        var play = new Play();
+        var credits = global::Main.Instance.gameObject.CreateChild("CreditsPage").AddComponent<CreditsPage>();
+        credits.Show(new Vector2(100, 200));
+        play.Wait(0.6f);
+        var labels = play.Labels();
+        Assert.Contains("Credits", labels);
+        Assert.Contains(labels, l => l.Contains("Kevin MacLeod"));
+        Assert.Contains(labels, l => l.StartsWith("©2014"));
+        TapLabel(play, "LORDENEX");
+        Assert.Contains("OpenURL: http://www.lordenex.com/", play.Output.ToString());
+        play.Tap("dijikologo.png");
+        Assert.Contains("OpenURL: http://www.telleza.com/", play.Output.ToString());
+        play.Tap("btnclose.png");
+        Assert.DoesNotContain("Credits", play.Labels());
+        play.Tap(30, 60);
+        Assert.DoesNotContain("tapleft.png", play.Sprites());
+    }
+}
