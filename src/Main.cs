@@ -678,7 +678,10 @@ public class Main : MonoBehaviour, ISpriteContainer, FMultiTouchableInterface
 
                 gamepage = EntityFactory.CreatePage(this.gameObject, "GamePage");
 
-                crosspromopopup = EntityFactory.CreatePage(this.gameObject, "CrosspromoPopup");
+                if (crosspromopopup == null)
+                {
+                    crosspromopopup = EntityFactory.CreatePage(this.gameObject, "CrosspromoPopup");
+                }
 
                 GoToPage(gamepage, PageTransitionType.Immediate);
 
