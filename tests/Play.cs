@@ -23,6 +23,11 @@ class Play
         DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataFolder);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataFolder);
+        // The game's hosts are never asked: unless a test serves them, they go to a closed local port.
+        if (Environment.GetEnvironmentVariable("WWW_REWRITE") == null)
+        {
+            Environment.SetEnvironmentVariable("WWW_REWRITE", "https://=http://127.0.0.1:9/;http://=http://127.0.0.1:9/");
+        }
         if (start) Start(before);
     }
 
