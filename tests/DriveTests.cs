@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class DriveTests
+{
+    // No traffic and no coins unless a test asks for them.
+    internal static void Quiet()
+    {
+        foreach (var key in new[] { "spawndelaymin", "spawndelaymax", "spawncoinsdelaymin", "spawncoinsdelaymax" })
+            PlayerPrefs.SetFloat(key, 60f);
+    }
+
+    internal static void CoinsEvery(float seconds)
+    {
+        Quiet();
+        PlayerPrefs.SetFloat("spawncoinsdelaymin", seconds);
+        PlayerPrefs.SetFloat("spawncoinsdelaymax", seconds);
+    }
+
+    internal static string Score(Play play) { return Play.Field<FLabel>(play.Page, "labelscore").text; }
+    internal static string Coins(Play play) { return Play.Field<FLabel>(play.Page, "labelcoins").text; }
+
+    internal static List<(FNode node, float x, float y)> Seen(Play play, Func<string, bool> element)
+    {
+        return play.Nodes().Where(n => n.node is FSprite s && element(s.element.name)).ToList();
+    }
+
+    // The player's car on the road (drawn before the header and any popup).
+    internal static (FNode node, float x, float y) Car(Play play) { return Seen(play, e => e == "sedan.png").First(); }
+
+    internal static void Left(Play play) { play.Tap(30, 60); }
+    internal static void Right(Play play) { play.Tap(100, 60); }
+
+    // Lets the car end its move, then taps left or right until it stands in the lane at x.
+    internal static void Steer(Play play, float x)
+    {
+        play.Wait(0.25f);
+        int lanes = (int)Math.Round((x - Car(play).x) / 16);
+        for (int i = 0; i < Math.Abs(lanes); i++) if (lanes < 0) Left(play); else Right(play);
+        play.Wait(0.25f);
+        Assert.Equal(x, Car(play).x, 1);
+    }
+
+    // Sends a row of traffic, steers into the lane of one of its cars and runs until it hits.
+    internal static void Crash(Play play)
+    {
+        play.Page.SpawnCarsInLanes();
+        Steer(play, Seen(play, e => e.StartsWith("car")).First().x);
+        for (int i = 0; i < 600 && Time.timeScale == 1f; i++) play.Wait(Play.FrameTime);
+        Assert.True(Time.timeScale < 1f, "no crash");
+    }
+
+    [Fact]
+    public void FirstTapStartsTrafficThenTapsChangeLaneAndTheDistanceRises()
+    {
+        var play = new Play();
+        play.Wait(1f);
+        Assert.Equal("0", Score(play));
+        Right(play);
+        Assert.DoesNotContain("tapleft.png", play.Sprites());
+        play.Wait(0.2f);
+        Assert.Equal(80f, Car(play).x, 1);
+        Left(play);
+        play.Wait(0.2f);
+        Assert.Equal(64f, Car(play).x, 1);
+        play.Wait(1.6f);
+        Assert.InRange(int.Parse(Score(play)), 25, 35);
+        Assert.NotEmpty(Seen(play, e => e.StartsWith("car")));
+    }
+
+    [Fact]
+    public void LaneChangesStopAtTheRoadEdgesAndTheCarEndsStraight()
+    {
+        var play = new Play(Quiet);
+        for (int i = 0; i < 4; i++) Right(play);
+        play.Wait(0.3f);
+        Assert.Equal(96f, Car(play).x, 1);
+        Assert.Equal(0f, Car(play).node.rotation, 1);
+        for (int i = 0; i < 6; i++) Left(play);
+        play.Wait(0.3f);
+        Assert.Equal(32f, Car(play).x, 1);
+        Assert.Equal(0f, Car(play).node.rotation, 1);
+    }
+
+    // Waits for coins still ahead of the car; gives their lane and how many.
+    internal static (float x, int count) NextCoins(Play play)
+    {
+        for (int i = 0; i < 600; i++)
+        {
+            var ahead = Seen(play, e => e == "coin.png").Where(n => n.y > 100).ToList();
+            if (ahead.Count > 0) return (ahead[0].x, ahead.Count);
+            play.Wait(Play.FrameTime);
+        }
+        throw new Exception("no coins came");
+    }
+
+    static void WaitForCoins(Play play, int total)
+    {
+        for (int i = 0; i < 120 && Coins(play) != total.ToString(); i++) play.Wait(Play.FrameTime);
+        Assert.Equal(total.ToString(), Coins(play));
+    }
+
+    [Fact]
+    public void ACoinThatReachesTheCarIsCounted()
+    {
+        var play = new Play(() => CoinsEvery(0.5f));
+        Right(play);
+        Steer(play, NextCoins(play).x);
+        WaitForCoins(play, 1);
+    }
+
+    [Fact]
+    public void EachFullRowAddsACoinUpToTheMaxAndAMissStartsAgainFromOne()
+    {
+        var play = new Play(() => { CoinsEvery(0.5f); PlayerPrefs.SetInt("coincombomax", 1); });
+        Right(play);
+        int total = 0;
+        foreach (int count in new[] { 1, 2, 2 })
+        {
+            var coins = NextCoins(play);
+            Assert.Equal(count, coins.count);
+            Steer(play, coins.x);
+            WaitForCoins(play, total += count);
+        }
+        Steer(play, NextCoins(play).x < 64 ? 96 : 32);
+        play.Wait(1.5f);
+        Assert.Equal(1, NextCoins(play).count);
+        Assert.Equal("5", Coins(play));
+    }
+
+    internal static void TapLabel(Play play, string text)
+    {
+        var label = play.Nodes().Last(n => n.node is FLabel l && l.text == text);
+        play.Tap(label.x, label.y);
+    }
+
+    [Fact]
+    public void ThePauseButtonHoldsTheRoadUntilResumeEasesTimeBackIn()
+    {
+        var play = new Play(Quiet);
+        Right(play);
+        play.Wait(0.5f);
+        play.Tap("btnpause.png");
+        Assert.Contains("Pause", play.Labels());
+        string score = Score(play);
+        Right(play);
+        play.Wait(1f);
+        Assert.Equal(score, Score(play));
+        Assert.Equal(80f, Car(play).x, 1);
+        TapLabel(play, "Resume");
+        Assert.DoesNotContain("Pause", play.Labels());
+        play.Wait(Play.FrameTime);
+        Assert.InRange(Time.timeScale, 0f, 0.5f);
+        play.Wait(1f);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.NotEqual(score, Score(play));
+    }
+
+    [Fact]
+    public void GoingToTheBackgroundPausesARunButNotTheGameOver()
+    {
+        var play = new Play(Quiet);
+        Right(play);
+        global::Main.Instance.gameObject.SendMessage("OnApplicationPause", true);
+        play.Wait(0.5f);
+        Assert.Contains("Pause", play.Labels());
+        Assert.Equal(0f, Time.timeScale);
+        TapLabel(play, "Resume");
+        play.Wait(1f);
+        Crash(play);
+        play.Wait(1.1f);
+        global::Main.Instance.gameObject.SendMessage("OnApplicationPause", true);
+        play.Wait(0.5f);
+        Assert.DoesNotContain("Pause", play.Labels());
+        Assert.Contains("gameover.png", play.Sprites());
+    }
+}
