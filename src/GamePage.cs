@@ -274,8 +274,8 @@ using UnityEngine;
 			}
 
 			iTween.MoveTo (logogo, iTween.Hash ("time", 1f, "position", new Vector3 (Futile.screen.halfWidth, Futile.screen.height * 1.5f), "easetype", iTween.EaseType.easeInExpo));
-			EventManager.Instance.InvokeInTime (RXRandom.Range (spawndelaymin, spawndelaymax), SpawnCarsInLanes);
-			EventManager.Instance.InvokeInTime (RXRandom.Range (spawncoinsdelaymin, spawncoinsdelaymax), SpawnCoins);
+			invokers.Add (EventManager.Instance.InvokeInTime (RXRandom.Range (spawndelaymin, spawndelaymax), SpawnCarsInLanes));
+			invokers.Add (EventManager.Instance.InvokeInTime (RXRandom.Range (spawncoinsdelaymin, spawncoinsdelaymax), SpawnCoins));
 
 			if (btngiftiz != null) {
 				btngiftiz.SendMessage ("Hide");

@@ -74,4 +74,20 @@ public class GameOverTests
         Assert.DoesNotContain("Exception", play.Output.ToString());
         Assert.Contains("gameover.png", play.Sprites());
     }
+
+    [Fact]
+    public void ARunThatCrashesBeforeItsFirstCoinsLeavesNoCoinTimerToTheNext()
+    {
+        var play = new Play(() => DriveTests.CoinsEvery(6f));
+        DriveTests.Right(play);
+        DriveTests.Crash(play);
+        play.Wait(1.1f);
+        play.Tap("slicebtngreen.png");
+        DriveTests.Right(play);
+        for (int i = 0; i < 50; i++)
+        {
+            play.Wait(0.1f);
+            Assert.Empty(DriveTests.Seen(play, e => e == "coin.png"));
+        }
+    }
 }
