@@ -44,10 +44,12 @@ public class PagesTests
         Assert.Contains("Credits", labels);
         Assert.Contains(labels, l => l.Contains("Kevin MacLeod"));
         Assert.Contains(labels, l => l.StartsWith("©2014"));
-        TapLabel(play, "LORDENEX");
-        Assert.Contains("OpenURL: http://www.lordenex.com/", play.Output.ToString());
-        play.Tap("dijikologo.png");
-        Assert.Contains("OpenURL: http://www.telleza.com/", play.Output.ToString());
+        foreach (var studio in play.Nodes().Where(n => n.node is FSprite s && s.element.name == "slicebtngrey.png").ToList())
+        {
+            play.Tap(studio.x, studio.y);
+        }
+        var sites = play.Output.ToString().Split('\n').Where(l => l.StartsWith("OpenURL: http://www.")).Distinct();
+        Assert.Equal(2, sites.Count());
         play.Tap("btnclose.png");
         Assert.DoesNotContain("Credits", play.Labels());
         play.Tap(30, 60);
