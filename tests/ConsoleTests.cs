@@ -70,8 +70,7 @@ public class ConsoleTests
         new GameObject("faulty").AddComponent<Faulty>();
         play.Wait(0.1f);
         Assert.Contains("InvalidOperationException: wheel came off", play.Labels());
-        var close = play.Nodes().Last(n => n.node is FLabel l && l.text == "CLOSE");
-        play.Tap(close.x, close.y);
+        play.TapLabel("CLOSE");
         Assert.DoesNotContain("InvalidOperationException: wheel came off", play.Labels());
     }
 

@@ -131,12 +131,6 @@ public class DriveTests
         Assert.Equal("5", Coins(play));
     }
 
-    internal static void TapLabel(Play play, string text)
-    {
-        var label = play.Nodes().Last(n => n.node is FLabel l && l.text == text);
-        play.Tap(label.x, label.y);
-    }
-
     [Fact]
     public void ThePauseButtonHoldsTheRoadUntilResumeEasesTimeBackIn()
     {
@@ -150,7 +144,7 @@ public class DriveTests
         play.Wait(1f);
         Assert.Equal(score, Score(play));
         Assert.Equal(80f, Car(play).x, 1);
-        TapLabel(play, "Resume");
+        play.TapLabel("Resume");
         Assert.DoesNotContain("Pause", play.Labels());
         play.Wait(Play.FrameTime);
         Assert.InRange(Time.timeScale, 0f, 0.5f);
@@ -168,7 +162,7 @@ public class DriveTests
         play.Wait(0.5f);
         Assert.Contains("Pause", play.Labels());
         Assert.Equal(0f, Time.timeScale);
-        TapLabel(play, "Resume");
+        play.TapLabel("Resume");
         play.Wait(1f);
         Crash(play);
         play.Wait(1.1f);

@@ -4,12 +4,6 @@ using Xunit;
 
 public class PagesTests
 {
-    static void TapLabel(Play play, string text)
-    {
-        var label = play.Nodes().Last(n => n.node is FLabel l && l.text == text);
-        play.Tap(label.x, label.y);
-    }
-
     [Fact]
     public void LanguagePageSwitchesTheLanguageAndBackShowsOptionsOverTheRebuiltRoad()
     {
@@ -18,7 +12,7 @@ public class PagesTests
         var oldroad = main.Gamepage;
         main.GoToPage(EntityFactory.CreatePage(main.gameObject, "LanguagePage"));
         play.Wait(0.1f);
-        TapLabel(play, "FRANÇAIS");
+        play.TapLabel("FRANÇAIS");
         Assert.Equal(LanguageCode.FR, Language.CurrentLanguage());
         play.Tap("btnclose.png");
         play.Wait(0.6f);

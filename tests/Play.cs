@@ -18,7 +18,7 @@ class Play
     public GameObject Scene;
 
     // A new data folder; before runs after the reset and before Main starts.
-    public Play(Action before = null, bool start = true)
+    public Play(Action before = null)
     {
         DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataFolder);
@@ -28,7 +28,7 @@ class Play
         {
             Environment.SetEnvironmentVariable("WWW_REWRITE", "https://=http://127.0.0.1:9/;http://=http://127.0.0.1:9/");
         }
-        if (start) Start(before);
+        Start(before);
     }
 
     // A start of the game in the same data folder, as the host's Main does.
@@ -62,6 +62,13 @@ class Play
         var found = Nodes().Where(n => n.node is FSprite s && s.element.name == element).LastOrDefault();
         if (found.node == null) throw new Exception("no visible " + element);
         Tap(found.x, found.y);
+    }
+
+    // Taps the centre of the last-drawn visible label with that text.
+    public void TapLabel(string text)
+    {
+        var label = Nodes().Last(n => n.node is FLabel l && l.text == text);
+        Tap(label.x, label.y);
     }
 
     public GamePage Page { get { return global::Main.Instance.Gamepage.GetComponent<GamePage>(); } }

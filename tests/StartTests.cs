@@ -9,8 +9,6 @@ public class StartTests
         Assert.Contains("logo.png", play.Sprites());
         Assert.Contains("tapleft.png", play.Sprites());
         Assert.Contains("btnpause.png", play.Sprites());
-        Assert.Equal(PlayerPrefsDefaultLives() - 1, global::Main.Instance.Profile.Life);
+        Assert.Equal(UnityEngine.PlayerPrefs.GetInt("maxlives", 20) - 1, global::Main.Instance.Profile.Life);
     }
-
-    static int PlayerPrefsDefaultLives() { return UnityEngine.PlayerPrefs.GetInt("maxlives", 20); }
 }
