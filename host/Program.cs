@@ -12,6 +12,7 @@ class Program
     static GameObject scene;
     static Stopwatch clock = Stopwatch.StartNew();
     static double due;
+    static bool background;
 
     static void Main()
     {
@@ -29,11 +30,11 @@ class Program
             if (words.Length == 0) continue;
             switch (words[0])
             {
-                case "wait": RunFrames((int)System.Math.Round(Number(words[1]) / FrameTime)); break;
+                case "wait": Wait(Number(words[1])); break;
                 case "tap": Futile.touchManager.Tap(Number(words[1]), Number(words[2])); RunFrames(2); break;
                 case "key": Input.PressKey((KeyCode)System.Enum.Parse(typeof(KeyCode), words[1], true)); RunFrames(1); break;
-                case "background": scene.SendMessage("OnApplicationPause", true); RunFrames(1); break;
-                case "foreground": scene.SendMessage("OnApplicationPause", false); RunFrames(1); break;
+                case "background": scene.SendMessage("OnApplicationPause", true); background = true; break;
+                case "foreground": background = false; scene.SendMessage("OnApplicationPause", false); RunFrames(1); break;
                 case "screen": Print(Futile.stage, 0, 0, 1, 1); break;
                 case "quit": return;
                 default: System.Console.WriteLine("unknown command: " + words[0]); break;
@@ -44,6 +45,13 @@ class Program
     static float Number(string text)
     {
         return float.Parse(text, CultureInfo.InvariantCulture);
+    }
+
+    // In the background the app runs no frames: only the real time passes.
+    static void Wait(float seconds)
+    {
+        if (background) Thread.Sleep(System.TimeSpan.FromSeconds(seconds));
+        else RunFrames((int)System.Math.Round(seconds / FrameTime));
     }
 
     static void RunFrames(int count)

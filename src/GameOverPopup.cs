@@ -339,6 +339,7 @@ public class GameOverPopup : MonoBehaviour, FSingleTouchableInterface, FCaptured
        	}
         // Clamped to 0..maxlives, so a long absence never overfills lives.
         Main.Instance.Profile.Life = Math.Max(0, Math.Min(maxlives, Main.Instance.Profile.Life + newlives));
+        Refresh();
     }
 
     private void HandleOnEnterBackGround()

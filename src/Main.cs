@@ -531,9 +531,10 @@ public class Main : MonoBehaviour, ISpriteContainer, FMultiTouchableInterface
                 {
                     StartCoroutine(Data.WebLoad(()=> 
                     {
-                        // After parameters reload, a fresh GamePage is shown so it picks up the
-                        // new values.
-                        GoToPage(EntityFactory.CreatePage(gameObject, "GamePage"), PageTransitionType.Immediate);
+                        // After parameters reload, a fresh GamePage becomes the game page and is
+                        // shown so it picks up the new values.
+                        gamepage = EntityFactory.CreatePage(gameObject, "GamePage");
+                        GoToPage(gamepage, PageTransitionType.Immediate);
                     }
                     ));
                 });

@@ -31,6 +31,18 @@ public class ConsoleTests
     }
 
     [Fact]
+    public void KeyThreeReloadsTheSettingsIntoAFreshGamePageThatBecomesTheGamePage()
+    {
+        using var web = new LocalWeb();
+        var play = new Play(before: DevBuild);
+        var first = global::Main.Instance.Gamepage;
+        Key(KeyCode.Q);
+        Key(KeyCode.Alpha3);
+        Assert.True(LocalWeb.Until(play, () => Play.Field<GameObject>(global::Main.Instance, "currentPage") != first));
+        Assert.Same(global::Main.Instance.Gamepage, Play.Field<GameObject>(global::Main.Instance, "currentPage"));
+    }
+
+    [Fact]
     public void BothCornersTouchedOpenTheConsoleAndATouchedRowRunsItsCommand()
     {
         using var web = new LocalWeb();

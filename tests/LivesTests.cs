@@ -37,6 +37,7 @@ public class LivesTests
         main.Profile.Dictionary["tct"] = 50;
         main.gameObject.SendMessage("OnApplicationPause", false);
         Assert.Equal(11, main.Profile.Life);
+        Assert.Equal("11", Lives(play));
         main.gameObject.SendMessage("OnApplicationPause", true);
         main.Profile.Dictionary["tab"] = SecondsAgo(100000);
         main.gameObject.SendMessage("OnApplicationPause", false);

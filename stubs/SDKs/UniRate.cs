@@ -1,4 +1,4 @@
-// Stand-in for the UniRate rating plugin (UniRate): there is no store page to open.
+// Stand-in for the UniRate rating plugin (UniRate): the ask for the store's rate page is printed.
 using UnityEngine;
 
 public class UniRate : MonoBehaviour
@@ -14,5 +14,8 @@ public class UniRate : MonoBehaviour
 		}
 	}
 
-	public void OpenRatePage() { }
+	public void OpenRatePage()
+	{
+		System.Console.Out.WriteLine("rate: store page");
+	}
 }

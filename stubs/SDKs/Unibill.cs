@@ -37,7 +37,7 @@ public class Unibiller
 	public static event Action<PurchasableItem> onPurchaseFailed;
 	public static event Action<PurchaseEvent> onPurchaseCompleteEvent;
 
-	// For tests only: makes every following purchase answer paid (true) or unpaid (false).
+	// For tests only: makes every following purchase and restore answer paid (true) or unpaid (false).
 	public static void SetPurchasesPaidForTest(bool answerPaid) { paid = answerPaid; }
 
 	public static void Initialise()
@@ -59,7 +59,7 @@ public class Unibiller
 
 	public static void restoreTransactions()
 	{
-		if (onTransactionsRestored != null) onTransactionsRestored(true);
+		if (onTransactionsRestored != null) onTransactionsRestored(paid);
 	}
 
 	public static int GetPurchaseCount(PurchasableItem item) { return PlayerPrefs.GetInt(CountKey(item), 0); }
