@@ -1,12 +1,10 @@
 /// <summary>
-/// Glue between a component and its Futile nodes: the sprite it draws, the container holding its
-/// children and the container it is added to.
+/// Glue between a component and its Futile nodes: the sprite it draws and the container holding its
+/// children.
 /// </summary>
 public interface ISpriteContainer
 {
     FSprite Sprite { get; }
 
     FContainer Container { get; }
-
-    FContainer Parent { get; set; }
 }
