@@ -35,7 +35,7 @@ public static class MyStringExtensions {
 
 	public static bool isNumeric( this string strToCheck )
 	{
-		System.Text.RegularExpressions.Regex objAlphaNumericPattern=new System.Text.RegularExpressions.Regex("^[0-9\\s,]*\\.?[0-9\\s]*$");
+		System.Text.RegularExpressions.Regex objAlphaNumericPattern=new System.Text.RegularExpressions.Regex("^[0-9\\s,]*(\\.[0-9][0-9\\s]*)?$");
 		return objAlphaNumericPattern.IsMatch(strToCheck);
 	}
 	

@@ -14,13 +14,14 @@ public class SettingsTests
     public void SheetSettingsLandInPlayerPrefsByType()
     {
         using var web = new LocalWeb((path, body) => LocalWeb.Ok(
-            "maxlives\t7\nspawndelaymax\t1.5\nadmob\tfalse\nversion\t1.2.3\n"));
+            "maxlives\t7\nspawndelaymax\t1.5\nadmob\tfalse\nmark\t.\nversion\t1.2.3\n"));
         var play = new Play();
         LocalWeb.Until(play, () => PlayerPrefs.HasKey("version"));
         Assert.Equal(7, PlayerPrefs.GetInt("maxlives"));
         Assert.Equal(1.5f, PlayerPrefs.GetFloat("spawndelaymax"));
         Assert.Equal(0, PlayerPrefs.GetInt("admob", 1));
         Assert.Equal("1.2.3", PlayerPrefs.GetString("version"));
+        Assert.Equal(".", PlayerPrefs.GetString("mark"));
         Assert.True(Data.crosspromoactive);
     }
 
@@ -52,7 +53,7 @@ sealed class LocalWeb : IDisposable
         probe.Stop();
         http.Prefixes.Add(url);
         http.Start();
-        Environment.SetEnvironmentVariable("WWW_REWRITE", string.Join(";", hosts.Select(h => h + "=" + url + new Uri(h).Host + "/")));
+        Environment.SetEnvironmentVariable("WWW_REWRITE", string.Join(";", hosts.Select(h => h + "=" + url + new Uri(h).Host + "/")) + ";" + Play.NoOtherHost);
         Task.Run(async () =>
         {
             while (true)
