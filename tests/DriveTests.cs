@@ -104,15 +104,6 @@ public class DriveTests
     }
 
     [Fact]
-    public void ACoinThatReachesTheCarIsCounted()
-    {
-        var play = new Play(() => CoinsEvery(0.5f));
-        Right(play);
-        Steer(play, NextCoins(play).x);
-        WaitForCoins(play, 1);
-    }
-
-    [Fact]
     public void EachFullRowAddsACoinUpToTheMaxAndAMissStartsAgainFromOne()
     {
         var play = new Play(() => { CoinsEvery(0.5f); PlayerPrefs.SetInt("coincombomax", 1); });

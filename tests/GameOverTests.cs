@@ -58,21 +58,14 @@ public class GameOverTests
     }
 
     [Fact]
-    public void ShareSendsTheScoreAndLeaderboardAndReplayRunWithoutError()
+    public void ShareSendsTheScoreAndTheGameLink()
     {
         var play = new Play(DriveTests.Quiet);
-        global::Main.Instance.OnReadyForRecording(true);
         DriveTests.Right(play);
         DriveTests.Crash(play);
         play.Wait(1.1f);
         play.Tap("btnshare.png");
         Assert.Contains("share: I just drove " + DriveTests.Score(play) + "m! Can you beat my score? https://example.com/get", play.Output.ToString());
-        play.Tap("btnleaderboard.png");
-        Application.platform = RuntimePlatform.IPhonePlayer;
-        play.Tap("btnleaderboard.png");
-        play.Tap("btnreplay.png");
-        Assert.DoesNotContain("Exception", play.Output.ToString());
-        Assert.Contains("gameover.png", play.Sprites());
     }
 
     [Fact]

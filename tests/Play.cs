@@ -12,6 +12,8 @@ using UnityEngine;
 class Play
 {
     public const float FrameTime = 1f / 60f;
+    // Sends every host the game names to a closed local port.
+    public const string NoOtherHost = "https://=http://127.0.0.1:9/;http://=http://127.0.0.1:9/";
 
     public readonly string DataFolder;
     public readonly StringWriter Output = new StringWriter();
@@ -26,7 +28,7 @@ class Play
         // The game's hosts are never asked: unless a test serves them, they go to a closed local port.
         if (Environment.GetEnvironmentVariable("WWW_REWRITE") == null)
         {
-            Environment.SetEnvironmentVariable("WWW_REWRITE", "https://=http://127.0.0.1:9/;http://=http://127.0.0.1:9/");
+            Environment.SetEnvironmentVariable("WWW_REWRITE", NoOtherHost);
         }
         Start(before);
     }
