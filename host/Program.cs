@@ -76,9 +76,10 @@ class Program
         sx *= node.scaleX;
         sy *= node.scaleY;
         string at = string.Format(CultureInfo.InvariantCulture, " at {0:0.#},{1:0.#}", x, y);
-        if (node is FLabel label) System.Console.WriteLine("label \"" + label.text + "\"" + at);
-        else if (node is FSprite sprite) System.Console.WriteLine("sprite " + sprite.element.name + at);
-        if (node is FContainer container)
+        if (node is FLabel) System.Console.WriteLine("label \"" + ((FLabel)node).text + "\"" + at);
+        else if (node is FSprite) System.Console.WriteLine("sprite " + ((FSprite)node).element.name + at);
+        FContainer container = node as FContainer;
+        if (container != null)
         {
             for (int i = 0; i < container.GetChildCount(); i++) Print(container.GetChildAt(i), x, y, sx, sy);
         }

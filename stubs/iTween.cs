@@ -37,7 +37,8 @@ public class iTween : MonoBehaviour
 
     public static void Stop(GameObject target)
     {
-        if (target == null || !tweensOf.TryGetValue(target, out List<iTween> list)) return;
+        List<iTween> list;
+        if (target == null || !tweensOf.TryGetValue(target, out list)) return;
         foreach (iTween tween in list.ToArray())
             tween.Finish();
     }
@@ -83,14 +84,14 @@ public class iTween : MonoBehaviour
 
     static T ToEnum<T>(object value) where T : struct
     {
-        if (value is T t) return t;
+        if (value is T) return (T)value;
         return (T)Enum.Parse(typeof(T), value.ToString(), true);
     }
 
     static Vector3 ToVector3(object value)
     {
-        if (value is Vector3 v3) return v3;
-        if (value is Vector2 v2) return new Vector3(v2.x, v2.y, 0f);
+        if (value is Vector3) return (Vector3)value;
+        if (value is Vector2) return (Vector2)value;
         float f = Convert.ToSingle(value);
         return new Vector3(f, f, f);
     }
@@ -149,13 +150,12 @@ public class iTween : MonoBehaviour
         object update = args["onupdate"];
         if (update != null)
         {
-            GameObject to = args["onupdatetarget"] as GameObject ?? gameObject;
-            if (kind == Kind.Value) to.SendMessage(update.ToString(), startValue + (endValue - startValue) * Ease(t));
-            else to.SendMessage(update.ToString());
+            if (kind == Kind.Value) gameObject.SendMessage(update.ToString(), startValue + (endValue - startValue) * Ease(t));
+            else gameObject.SendMessage(update.ToString());
         }
         object complete = args["oncomplete"];
         if (done && complete != null)
-            (args["oncompletetarget"] as GameObject ?? gameObject).SendMessage(complete.ToString());
+            gameObject.SendMessage(complete.ToString());
     }
 
     // Reads the starting values when the tween actually begins (after its delay).
@@ -215,7 +215,8 @@ public class iTween : MonoBehaviour
     {
         if (finished) return;
         finished = true;
-        if (tweensOf.TryGetValue(gameObject, out List<iTween> list)) list.Remove(this);
+        List<iTween> list;
+        if (tweensOf.TryGetValue(gameObject, out list)) list.Remove(this);
         UnityEngine.Object.Destroy(this);
     }
 

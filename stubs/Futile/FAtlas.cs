@@ -9,7 +9,6 @@ public class FAtlasElement
     public string name;
     internal float width;
     internal float height;
-    internal FAtlas atlas;
 }
 
 public class FAtlas
@@ -29,7 +28,7 @@ public class FAtlas
 
     internal FAtlasElement AddElement(string elementName, float width, float height)
     {
-        var element = new FAtlasElement { name = elementName, width = width, height = height, atlas = this };
+        var element = new FAtlasElement { name = elementName, width = width, height = height };
         _elements.Add(element);
         return element;
     }

@@ -106,22 +106,11 @@ public class FButton : FContainer, FSingleTouchableInterface
         return true;
     }
 
-    public void HandleSingleTouchMoved(FTouch touch)
-    {
-        if (!_isTouchDown) return;
-        _sprite.element = HitTest(touch) ? _downElement : _upElement;
-    }
-
     // The release counts only when the touch ends inside the hit area of a button still on stage.
     public void HandleSingleTouchEnded(FTouch touch)
     {
         if (!_isTouchDown) return;
         ShowUp();
         if (_isEnabled && _stage != null && HitTest(touch) && SignalRelease != null) SignalRelease(this);
-    }
-
-    public void HandleSingleTouchCanceled(FTouch touch)
-    {
-        if (_isTouchDown) ShowUp();
     }
 }

@@ -92,13 +92,13 @@ public class FNode
     public virtual void HandleAddedToStage()
     {
         _stage = _container != null ? _container._stage : _stage;
-        if (_isSingleTouchable && this is FSingleTouchableInterface touchable) Futile.touchManager.AddSingleTouchTarget(touchable);
+        if (_isSingleTouchable && this is FSingleTouchableInterface) Futile.touchManager.AddSingleTouchTarget((FSingleTouchableInterface)this);
         if (_updateCallback != null) Futile.AddUpdateCallback(_updateCallback);
     }
 
     public virtual void HandleRemovedFromStage()
     {
-        if (_isSingleTouchable && this is FSingleTouchableInterface touchable) Futile.touchManager.RemoveSingleTouchTarget(touchable);
+        if (_isSingleTouchable && this is FSingleTouchableInterface) Futile.touchManager.RemoveSingleTouchTarget((FSingleTouchableInterface)this);
         if (_updateCallback != null) Futile.RemoveUpdateCallback(_updateCallback);
         _stage = null;
     }
@@ -107,7 +107,7 @@ public class FNode
     {
         if (_isSingleTouchable) return;
         _isSingleTouchable = true;
-        if (_stage != null && this is FSingleTouchableInterface touchable) Futile.touchManager.AddSingleTouchTarget(touchable);
+        if (_stage != null && this is FSingleTouchableInterface) Futile.touchManager.AddSingleTouchTarget((FSingleTouchableInterface)this);
     }
 
     protected void ListenForUpdate(Action handleUpdateCallback)
@@ -226,7 +226,8 @@ public class FStage : FContainer
     static void Number(FNode node, ref int next)
     {
         node._depth = next++;
-        if (node is FContainer container)
+        FContainer container = node as FContainer;
+        if (container != null)
         {
             for (int i = 0; i < container.GetChildCount(); i++) Number(container.GetChildAt(i), ref next);
         }

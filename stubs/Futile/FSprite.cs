@@ -4,14 +4,7 @@ using UnityEngine;
 
 public class FFacetType
 {
-    public static FFacetType defaultFacetType = new FFacetType("Quad");
-
-    internal readonly string name;
-
-    FFacetType(string name)
-    {
-        this.name = name;
-    }
+    public static FFacetType defaultFacetType = new FFacetType();
 }
 
 public class FSprite : FNode
@@ -121,14 +114,14 @@ public class FSliceSprite : FSprite
     protected override float contentWidth { get { return _width; } }
     protected override float contentHeight { get { return _height; } }
 
-    public override float width { get { return _width; } set { _width = value; UpdateLocalVertices(); } }
-    public override float height { get { return _height; } set { _height = value; UpdateLocalVertices(); } }
+    public override float width { get { return _width; } }
+    public override float height { get { return _height; } }
 }
 
 public class FRepeatSprite : FSprite
 {
     protected float _width, _height;
-    protected float _scrollX, _scrollY;
+    protected float _scrollY;
 
     public FRepeatSprite(string elementName, float width, float height)
     {
@@ -140,27 +133,12 @@ public class FRepeatSprite : FSprite
     protected override float contentWidth { get { return _width; } }
     protected override float contentHeight { get { return _height; } }
 
-    public override float width { get { return _width; } set { _width = value; UpdateLocalVertices(); } }
-    public override float height { get { return _height; } set { _height = value; UpdateLocalVertices(); } }
-
-    public float scrollX { get { return _scrollX; } set { _scrollX = value; _isMeshDirty = true; } }
     public float scrollY { get { return _scrollY; } set { _scrollY = value; _isMeshDirty = true; } }
 }
 
 public class FUnityParticleSystemNode : FNode
 {
-    readonly GameObject _gameObject;
-    readonly bool _shouldDestroyOnRemoveFromStage;
-
     public FUnityParticleSystemNode(GameObject gameObject, bool shouldDestroyOnRemoveFromStage)
     {
-        _gameObject = gameObject;
-        _shouldDestroyOnRemoveFromStage = shouldDestroyOnRemoveFromStage;
-    }
-
-    public override void HandleRemovedFromStage()
-    {
-        base.HandleRemovedFromStage();
-        if (_shouldDestroyOnRemoveFromStage && _gameObject != null) UnityEngine.Object.Destroy(_gameObject);
     }
 }

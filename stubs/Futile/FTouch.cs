@@ -19,9 +19,7 @@ public interface FCapturedTouchableInterface
 public interface FSingleTouchableInterface : FCapturedTouchableInterface
 {
     bool HandleSingleTouchBegan(FTouch touch);
-    void HandleSingleTouchMoved(FTouch touch);
     void HandleSingleTouchEnded(FTouch touch);
-    void HandleSingleTouchCanceled(FTouch touch);
 }
 
 public interface FMultiTouchableInterface
@@ -90,7 +88,7 @@ public class FTouchManager
         foreach (var touch in touches)
         {
             if (touch.phase == TouchPhase.Began) HandleBegan(touch);
-            else HandleOther(touch);
+            else HandleEnded(touch);
         }
     }
 
@@ -109,17 +107,11 @@ public class FTouchManager
         }
     }
 
-    void HandleOther(FTouch touch)
+    void HandleEnded(FTouch touch)
     {
         FSingleTouchableInterface target;
         if (!_capturedTargets.TryGetValue(touch.touchIndex, out target)) return;
-        if (touch.phase == TouchPhase.Moved)
-        {
-            target.HandleSingleTouchMoved(touch);
-            return;
-        }
         _capturedTargets.Remove(touch.touchIndex);
-        if (touch.phase == TouchPhase.Ended) target.HandleSingleTouchEnded(touch);
-        else target.HandleSingleTouchCanceled(touch);
+        target.HandleSingleTouchEnded(touch);
     }
 }

@@ -111,7 +111,7 @@ public class FutileParams
 {
     internal class ResolutionLevel
     {
-        public float maxLength, displayScale, resourceScale;
+        public float maxLength, displayScale;
         public string resourceSuffix;
     }
 
@@ -131,7 +131,7 @@ public class FutileParams
 
     public void AddResolutionLevel(float maxLength, float displayScale, float resourceScale, string resourceSuffix)
     {
-        resolutionLevels.Add(new ResolutionLevel { maxLength = maxLength, displayScale = displayScale, resourceScale = resourceScale, resourceSuffix = resourceSuffix });
+        resolutionLevels.Add(new ResolutionLevel { maxLength = maxLength, displayScale = displayScale, resourceSuffix = resourceSuffix });
     }
 }
 

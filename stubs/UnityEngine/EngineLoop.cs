@@ -25,10 +25,16 @@ namespace UnityEngine
             Input.BeginFrame();
             var snapshot = components.ToArray();
             foreach (var c in snapshot)
-                if (c is MonoBehaviour mb && !mb.started && mb.enabled && mb.Live) { mb.started = true; Messages.Send(mb, "Start"); }
+            {
+                var mb = c as MonoBehaviour;
+                if ((object)mb != null && !mb.started && mb.enabled && mb.Live) { mb.started = true; Messages.Send(mb, "Start"); }
+            }
             Physics2D.Step(components);
             foreach (var c in snapshot)
-                if (c is MonoBehaviour mb && mb.started && mb.enabled && mb.Live) Messages.Send(mb, "Update");
+            {
+                var mb = c as MonoBehaviour;
+                if ((object)mb != null && mb.started && mb.enabled && mb.Live) Messages.Send(mb, "Update");
+            }
             foreach (var r in routines.ToArray())
                 if (r.lastFrame != frame && !r.Stopped && r.Ready(scaledTime) && !Step(r)) routines.Remove(r);
             FlushDestroys();
@@ -74,16 +80,16 @@ namespace UnityEngine
                     continue;
                 }
                 var y = top.Current;
-                if (y is IEnumerator nested) { r.stack.Push(nested); continue; }
+                if (y is IEnumerator) { r.stack.Push((IEnumerator)y); continue; }
                 r.wait = y;
-                r.resumeAt = y is WaitForSeconds w ? scaledTime + w.seconds : 0;
+                r.resumeAt = y is WaitForSeconds ? scaledTime + ((WaitForSeconds)y).seconds : 0;
                 return true;
             }
         }
 
         internal static void Destroy(Object obj)
         {
-            if (obj is null || obj.destroyed || obj.pendingDestroy || obj is Transform) return;
+            if ((object)obj == null || obj.destroyed || obj.pendingDestroy || obj is Transform) return;
             obj.pendingDestroy = true;
             pending.Add(obj);
         }
@@ -96,8 +102,8 @@ namespace UnityEngine
                 pending.Clear();
                 foreach (var obj in batch)
                 {
-                    if (obj is GameObject go) DestroyTree(go);
-                    else if (obj is Component c) DestroyComponent(c);
+                    if (obj is GameObject) DestroyTree((GameObject)obj);
+                    else if (obj is Component) DestroyComponent((Component)obj);
                     else obj.destroyed = true;
                 }
             }
@@ -114,11 +120,11 @@ namespace UnityEngine
             foreach (var go in tree)
             {
                 go.pendingDestroy = true;
-                foreach (var c in go.components) if (c is MonoBehaviour mb && !mb.destroyed) behaviours.Add(mb);
+                foreach (var c in go.components) if (c is MonoBehaviour && !c.destroyed) behaviours.Add((MonoBehaviour)c);
             }
             foreach (var mb in behaviours) if (mb.enabled) Messages.Send(mb, "OnDisable");
             foreach (var mb in behaviours) Messages.Send(mb, "OnDestroy");
-            root.transform.parent?.children.Remove(root.transform);
+            if ((object)root.transform.parent != null) root.transform.parent.children.Remove(root.transform);
             foreach (var go in tree)
             {
                 foreach (var c in go.components) c.destroyed = true;
@@ -136,7 +142,8 @@ namespace UnityEngine
         static void DestroyComponent(Component c)
         {
             if (c.destroyed) return;
-            if (c is MonoBehaviour mb)
+            var mb = c as MonoBehaviour;
+            if ((object)mb != null)
             {
                 if (mb.enabled) Messages.Send(mb, "OnDisable");
                 Messages.Send(mb, "OnDestroy");
@@ -158,7 +165,7 @@ namespace UnityEngine
             internal bool Ready(double now)
             {
                 if (wait is WaitForSeconds) return now >= resumeAt;
-                if (wait is WWW www) return www.isDone;
+                if (wait is WWW) return ((WWW)wait).isDone;
                 return true;
             }
         }
@@ -173,13 +180,14 @@ namespace UnityEngine
     // Unity messages: methods found by name (any access) on a component's class, looked up once per type.
     internal static class Messages
     {
-        static readonly Dictionary<(Type, string, int), MethodInfo> cache = new Dictionary<(Type, string, int), MethodInfo>();
+        static readonly Dictionary<string, MethodInfo> cache = new Dictionary<string, MethodInfo>();
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         internal static MethodInfo Find(Type type, string name, int argc)
         {
-            var key = (type, name, argc);
-            if (cache.TryGetValue(key, out var found)) return found;
+            string key = type.AssemblyQualifiedName + ":" + name + ":" + argc;
+            MethodInfo found;
+            if (cache.TryGetValue(key, out found)) return found;
             for (var t = type; t != null && found == null; t = t.BaseType)
                 foreach (var m in t.GetMethods(Flags))
                     if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == argc) { found = m; break; }
@@ -199,24 +207,27 @@ namespace UnityEngine
         internal static void Send(MonoBehaviour mb, string name)
         {
             var m = Find(mb.GetType(), name, 0);
-            if (m != null) Call(mb, m, null, out _);
+            object result;
+            if (m != null) Call(mb, m, null, out result);
         }
 
         // Every behaviour of the object: the method with one parameter gets the value, one without gets called bare.
         internal static void SendToObject(GameObject go, string name, bool hasValue, object value)
         {
+            object result;
             foreach (var c in go.components.ToArray())
             {
-                if (!(c is MonoBehaviour mb) || mb.destroyed) continue;
+                var mb = c as MonoBehaviour;
+                if ((object)mb == null || mb.destroyed) continue;
                 var one = Find(mb.GetType(), name, 1);
                 var none = Find(mb.GetType(), name, 0);
                 if (one != null && (hasValue || none == null))
                 {
                     var pt = one.GetParameters()[0].ParameterType;
                     var arg = value == null && pt.IsValueType ? Activator.CreateInstance(pt) : value;
-                    Call(mb, one, new[] { arg }, out _);
+                    Call(mb, one, new[] { arg }, out result);
                 }
-                else if (none != null) Call(mb, none, null, out _);
+                else if (none != null) Call(mb, none, null, out result);
             }
         }
     }

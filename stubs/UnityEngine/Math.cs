@@ -55,8 +55,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-
-        public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z); }
     }
 
     // Euler angles in degrees, applied in Unity's order (z, then x, then y).
@@ -89,7 +87,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
             }
-            set { this = Euler(value); }
         }
 
         static float Degrees(double radians)
@@ -131,11 +128,11 @@ namespace UnityEngine
 
         public Rect(float left, float top, float width, float height) { _x = left; _y = top; _width = width; _height = height; }
 
-        public float x { get { return _x; } set { _x = value; } }
-        public float xMin { get { return _x; } set { float max = xMax; _x = value; _width = max - value; } }
-        public float xMax { get { return _x + _width; } set { _width = value - _x; } }
-        public float yMin { get { return _y; } set { float max = yMax; _y = value; _height = max - value; } }
-        public float yMax { get { return _y + _height; } set { _height = value - _y; } }
+        public float x { get { return _x; } }
+        public float xMin { get { return _x; } }
+        public float xMax { get { return _x + _width; } }
+        public float yMin { get { return _y; } }
+        public float yMax { get { return _y + _height; } }
 
         public bool Contains(Vector2 point) { return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax; }
     }

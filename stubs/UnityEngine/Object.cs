@@ -12,8 +12,8 @@ namespace UnityEngine
 
         public string name
         {
-            get { return this is Component c && c.gameObject is not null ? c.gameObject.name : _name; }
-            set { if (this is Component c && c.gameObject is not null) c.gameObject.name = value; else _name = value; }
+            get { Component c = this as Component; return c != null && (object)c.gameObject != null ? c.gameObject.name : _name; }
+            set { Component c = this as Component; if (c != null && (object)c.gameObject != null) c.gameObject.name = value; else _name = value; }
         }
 
         public static void Destroy(Object obj) { EngineLoop.Destroy(obj); }
@@ -24,13 +24,12 @@ namespace UnityEngine
 
         static Object Copy(Object original, Vector3? position, Quaternion? rotation)
         {
-            if (original is null) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is GameObject go) return Prefabs.Instantiate(go, position, rotation);
-            return (Object)original.MemberwiseClone();
+            if ((object)original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+            return Prefabs.Instantiate((GameObject)original, position, rotation);
         }
 
         // Like Unity, a destroyed object compares equal to null.
-        static bool IsNull(Object o) { return o is null || o.destroyed; }
+        static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
         public static bool operator ==(Object a, Object b) { return IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b); }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
     }
@@ -53,7 +52,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        public bool enabled { get; set; } = true;
+        public bool enabled = true;
     }
 
     public class MonoBehaviour : Behaviour
@@ -67,14 +66,15 @@ namespace UnityEngine
             var m = Messages.Find(GetType(), methodName, 0);
             if (m == null) { Debug.Log("Coroutine '" + methodName + "' couldn't be started!"); return; }
             IEnumerator routine = null;
-            if (Messages.Call(this, m, null, out object result)) routine = result as IEnumerator;
+            object result;
+            if (Messages.Call(this, m, null, out result)) routine = result as IEnumerator;
             if (routine != null) EngineLoop.StartCoroutine(this, routine);
         }
     }
 
     public sealed class GameObject : Object
     {
-        [ThreadStatic] internal static GameObject constructing;
+        internal static GameObject constructing;
 
         internal readonly List<Component> components = new List<Component>();
         internal List<Prefabs.Spec> prefabSpecs; // set on prefab templates only (never live)
@@ -91,25 +91,27 @@ namespace UnityEngine
             components.Add(_transform);
         }
 
-        public string tag { get; set; } = "Untagged";
+        public string tag = "Untagged";
         public Transform transform { get { return _transform; } }
         public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
         public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
-        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T), null); }
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(string className)
         {
             var t = Prefabs.FindComponentType(className);
             if (t == null) { Debug.Log("Can't add component because class '" + className + "' doesn't exist!"); return null; }
-            return AddComponent(t, null);
+            return AddComponent(t);
         }
 
-        internal Component AddComponent(Type type, Action<Component> beforeAwake)
+        internal Component AddComponent(Type type)
         {
             var c = Create(type);
-            beforeAwake?.Invoke(c);
-            Attach(c);
+            components.Add(c);
+            EngineLoop.Register(c);
+            MonoBehaviour mb = c as MonoBehaviour;
+            if (mb != null) Messages.Send(mb, "Awake");
             return c;
         }
 
@@ -120,13 +122,6 @@ namespace UnityEngine
             try { return (Component)Activator.CreateInstance(type, true); }
             catch (System.Reflection.TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
             finally { constructing = saved; }
-        }
-
-        internal void Attach(Component c)
-        {
-            components.Add(c);
-            EngineLoop.Register(c);
-            if (c is MonoBehaviour mb) Messages.Send(mb, "Awake");
         }
 
         public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
@@ -151,14 +146,14 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return _parent is null ? localPosition : _parent.position + localPosition; }
-            set { localPosition = _parent is null ? value : value - _parent.position; }
+            get { return (object)_parent == null ? localPosition : _parent.position + localPosition; }
+            set { localPosition = (object)_parent == null ? value : value - _parent.position; }
         }
 
-        public Quaternion rotation { get; set; } = Quaternion.identity;
-        public Quaternion localRotation { get { return rotation; } set { rotation = value; } }
+        public Quaternion rotation = Quaternion.identity;
+        public Quaternion localRotation { get { return rotation; } }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localScale { get; set; } = new Vector3(1, 1, 1);
+        public Vector3 localScale = new Vector3(1, 1, 1);
 
         public Transform parent
         {
@@ -166,9 +161,9 @@ namespace UnityEngine
             set
             {
                 var world = position;
-                _parent?.children.Remove(this);
+                if ((object)_parent != null) _parent.children.Remove(this);
                 _parent = value;
-                _parent?.children.Add(this);
+                if ((object)_parent != null) _parent.children.Add(this);
                 position = world;
             }
         }

@@ -13,7 +13,8 @@ namespace UnityEngine
 
         internal void WorldBounds(out Vector2 min, out Vector2 max)
         {
-            LocalBounds(out var lmin, out var lmax);
+            Vector2 lmin, lmax;
+            LocalBounds(out lmin, out lmax);
             var p = transform.position;
             var s = transform.localScale;
             float x0 = lmin.x * s.x, x1 = lmax.x * s.x, y0 = lmin.y * s.y, y1 = lmax.y * s.y;
@@ -24,7 +25,7 @@ namespace UnityEngine
 
     public sealed class CircleCollider2D : Collider2D
     {
-        public float radius { get; set; } = 0.5f;
+        public float radius = 0.5f;
 
         internal override void LocalBounds(out Vector2 min, out Vector2 max)
         {
@@ -35,7 +36,7 @@ namespace UnityEngine
 
     public sealed class BoxCollider2D : Collider2D
     {
-        public Vector2 size { get; set; } = new Vector2(1f, 1f);
+        public Vector2 size = new Vector2(1f, 1f);
 
         internal override void LocalBounds(out Vector2 min, out Vector2 max)
         {
@@ -46,7 +47,7 @@ namespace UnityEngine
 
     public sealed class PolygonCollider2D : Collider2D
     {
-        public Vector2[] points { get; set; } = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
+        public Vector2[] points = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
 
         internal override void LocalBounds(out Vector2 min, out Vector2 max)
         {
@@ -64,28 +65,42 @@ namespace UnityEngine
     public sealed class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
-        public float mass { get; set; } = 1f;
 
-        public void AddForce(Vector2 force) { velocity = new Vector2(velocity.x + force.x / mass, velocity.y + force.y / mass); }
+        public void AddForce(Vector2 force) { velocity = new Vector2(velocity.x + force.x, velocity.y + force.y); }
     }
 
     public struct ContactPoint2D
     {
         internal ContactPoint2D(Vector2 point, Vector2 normal) { this.point = point; this.normal = normal; }
-        public Vector2 point { get; }
-        public Vector2 normal { get; }
+        public readonly Vector2 point;
+        public readonly Vector2 normal;
     }
 
     public class Collision2D
     {
         internal Collision2D(GameObject other, ContactPoint2D contact) { gameObject = other; contacts = new[] { contact }; }
-        public GameObject gameObject { get; }
-        public ContactPoint2D[] contacts { get; }
+        public readonly GameObject gameObject;
+        public readonly ContactPoint2D[] contacts;
     }
 
     internal static class Physics2D
     {
-        static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+        // A collider's world box, and whether its object has a body.
+        struct Box
+        {
+            internal Collider2D c;
+            internal Vector2 min, max;
+            internal bool body;
+        }
+
+        // A pair that started to touch this frame.
+        struct Contact
+        {
+            internal Collider2D a, b;
+            internal Vector2 point, normal;
+        }
+
+        static HashSet<KeyValuePair<Collider2D, Collider2D>> touching = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
 
         internal static void Reset() { touching.Clear(); }
 
@@ -93,10 +108,11 @@ namespace UnityEngine
         internal static void Step(List<Component> components)
         {
             float dt = Time.deltaTime;
-            var colliders = new List<(Collider2D c, Vector2 min, Vector2 max, bool body)>();
+            var colliders = new List<Box>();
             foreach (var c in components)
             {
-                if (c is Rigidbody2D rb && rb.Live)
+                var rb = c as Rigidbody2D;
+                if ((object)rb != null && rb.Live)
                 {
                     var p = rb.transform.position;
                     rb.transform.position = new Vector3(p.x + rb.velocity.x * dt, p.y + rb.velocity.y * dt, p.z);
@@ -104,14 +120,16 @@ namespace UnityEngine
             }
             foreach (var c in components)
             {
-                if (c is Collider2D col && col.enabled && col.Live)
+                var col = c as Collider2D;
+                if ((object)col != null && col.enabled && col.Live)
                 {
-                    col.WorldBounds(out var min, out var max);
-                    colliders.Add((col, min, max, col.gameObject.GetComponent<Rigidbody2D>() is not null));
+                    var box = new Box { c = col, body = (object)col.gameObject.GetComponent<Rigidbody2D>() != null };
+                    col.WorldBounds(out box.min, out box.max);
+                    colliders.Add(box);
                 }
             }
-            var now = new HashSet<(Collider2D, Collider2D)>();
-            var entered = new List<(Collider2D a, Collider2D b, Vector2 point, Vector2 normal)>();
+            var now = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
+            var entered = new List<Contact>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
@@ -119,14 +137,15 @@ namespace UnityEngine
                     var b = colliders[j];
                     if (ReferenceEquals(a.c.gameObject, b.c.gameObject) || !(a.body || b.body)) continue;
                     if (!(a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y)) continue;
-                    now.Add((a.c, b.c));
-                    if (touching.Contains((a.c, b.c))) continue;
+                    var pair = new KeyValuePair<Collider2D, Collider2D>(a.c, b.c);
+                    now.Add(pair);
+                    if (touching.Contains(pair)) continue;
                     float x0 = Math.Max(a.min.x, b.min.x), x1 = Math.Min(a.max.x, b.max.x);
                     float y0 = Math.Max(a.min.y, b.min.y), y1 = Math.Min(a.max.y, b.max.y);
                     // The normal points from b towards a, along the axis of least overlap.
                     float dx = (a.min.x + a.max.x) - (b.min.x + b.max.x), dy = (a.min.y + a.max.y) - (b.min.y + b.max.y);
                     var normal = x1 - x0 < y1 - y0 ? new Vector2(dx < 0 ? -1f : 1f, 0f) : new Vector2(0f, dy < 0 ? -1f : 1f);
-                    entered.Add((a.c, b.c, new Vector2((x0 + x1) / 2f, (y0 + y1) / 2f), normal));
+                    entered.Add(new Contact { a = a.c, b = b.c, point = new Vector2((x0 + x1) / 2f, (y0 + y1) / 2f), normal = normal });
                 }
             touching = now;
             foreach (var e in entered)

@@ -19,13 +19,12 @@ namespace UnityEngine
             if (path.StartsWith("Prefabs/") && File.Exists(file + ".txt")) return Prefabs.Parse(file + ".txt", name);
             if (File.Exists(file + ".png"))
             {
-                Texture.PngSize(File.ReadAllBytes(file + ".png"), out int w, out int h);
+                int w, h;
+                Texture.PngSize(File.ReadAllBytes(file + ".png"), out w, out h);
                 return new Texture2D(w, h, TextureFormat.RGB24, false) { name = name };
             }
-            foreach (var ext in new[] { ".wav", ".ogg", ".mp3" })
-                if (File.Exists(file + ext)) return new AudioClip { name = name };
-            foreach (var ext in new[] { ".txt", ".bytes", ".json" })
-                if (File.Exists(file + ext)) return new TextAsset(File.ReadAllText(file + ext)) { name = name };
+            if (File.Exists(file + ".wav")) return new AudioClip { name = name };
+            if (File.Exists(file + ".txt")) return new TextAsset(File.ReadAllText(file + ".txt")) { name = name };
             return null;
         }
 
@@ -41,7 +40,7 @@ namespace UnityEngine
         internal sealed class Spec
         {
             internal Type type;
-            internal readonly List<(MemberInfo member, object value)> values = new List<(MemberInfo, object)>();
+            internal readonly List<KeyValuePair<MemberInfo, object>> values = new List<KeyValuePair<MemberInfo, object>>();
         }
 
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -49,12 +48,11 @@ namespace UnityEngine
 
         internal static Type FindComponentType(string name)
         {
-            if (types.TryGetValue(name, out var found)) return found;
+            Type found;
+            if (types.TryGetValue(name, out found)) return found;
             foreach (var asm in new[] { typeof(Component).Assembly }.Concat(AppDomain.CurrentDomain.GetAssemblies()))
             {
-                Type[] all;
-                try { all = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { all = e.Types.Where(t => t != null).ToArray(); }
-                found = all.FirstOrDefault(t => (t.Name == name || t.FullName == name) && !t.IsAbstract && typeof(Component).IsAssignableFrom(t));
+                found = asm.GetTypes().FirstOrDefault(t => (t.Name == name || t.FullName == name) && !t.IsAbstract && typeof(Component).IsAssignableFrom(t));
                 if (found != null) return types[name] = found;
             }
             return null;
@@ -84,7 +82,8 @@ namespace UnityEngine
                     }
                     var member = FindMember(spec.type, key);
                     if (member == null) throw new InvalidDataException(file + ": " + spec.type.Name + " has no field " + key);
-                    spec.values.Add((member, Convert(value, member is FieldInfo f ? f.FieldType : ((PropertyInfo)member).PropertyType)));
+                    Type type = member is FieldInfo ? ((FieldInfo)member).FieldType : ((PropertyInfo)member).PropertyType;
+                    spec.values.Add(new KeyValuePair<MemberInfo, object>(member, Convert(value, type)));
                 }
                 if (spec != null) go.prefabSpecs.Add(spec);
             }
@@ -113,13 +112,11 @@ namespace UnityEngine
                 for (int i = 0; i < parts.Length; i++) arr.SetValue(Convert(parts[i], t.GetElementType()), i);
                 return arr;
             }
-            if (t.IsEnum) return Enum.Parse(t, s);
-            if (t == typeof(Vector2) || t == typeof(Vector3) || t == typeof(Color))
+            if (t == typeof(Vector2) || t == typeof(Vector3))
             {
                 var n = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
                 if (t == typeof(Vector2)) return new Vector2(n[0], n[1]);
-                if (t == typeof(Vector3)) return new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0f);
-                return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f);
+                return new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0f);
             }
             return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
         }
@@ -127,40 +124,24 @@ namespace UnityEngine
         // A live copy: every component is made and given its fields first, then each one's Awake runs in order.
         internal static GameObject Instantiate(GameObject original, Vector3? position, Quaternion? rotation)
         {
-            var specs = original.prefabSpecs ?? SpecsOf(original);
             var go = new GameObject(original.name + "(Clone)") { tag = original.tag };
             go.transform.position = position ?? original.transform.position;
             go.transform.rotation = rotation ?? original.transform.rotation;
             go.transform.localScale = original.transform.localScale;
             var made = new List<Component>();
-            foreach (var spec in specs)
+            foreach (var spec in original.prefabSpecs)
             {
                 var c = go.Create(spec.type);
-                foreach (var (member, value) in spec.values)
+                foreach (var pair in spec.values)
                 {
-                    var v = value is Array a ? a.Clone() : value;
-                    if (member is FieldInfo f) f.SetValue(c, v); else ((PropertyInfo)member).SetValue(c, v);
+                    var v = pair.Value is Array ? ((Array)pair.Value).Clone() : pair.Value;
+                    if (pair.Key is FieldInfo) ((FieldInfo)pair.Key).SetValue(c, v); else ((PropertyInfo)pair.Key).SetValue(c, v, null);
                 }
                 made.Add(c);
             }
             foreach (var c in made) { go.components.Add(c); EngineLoop.Register(c); }
-            foreach (var c in made) if (c is MonoBehaviour mb) Messages.Send(mb, "Awake");
+            foreach (var c in made) if (c is MonoBehaviour) Messages.Send((MonoBehaviour)c, "Awake");
             return go;
-        }
-
-        // Copying a live object copies its components' public fields, as Unity serialises them.
-        static List<Spec> SpecsOf(GameObject go)
-        {
-            var specs = new List<Spec>();
-            foreach (var c in go.components)
-            {
-                if (c is Transform) continue;
-                var spec = new Spec { type = c.GetType() };
-                foreach (var f in spec.type.GetFields(BindingFlags.Instance | BindingFlags.Public))
-                    if (!f.IsInitOnly) spec.values.Add((f, f.GetValue(c)));
-                specs.Add(spec);
-            }
-            return specs;
         }
     }
 
@@ -176,19 +157,19 @@ namespace UnityEngine
     // Audio keeps state only; nothing is heard.
     public sealed class AudioSource : Behaviour
     {
-        public float volume { get; set; } = 1f;
-        public bool loop { get; set; }
+        public float volume = 1f;
+        public bool loop { set { } }
         public AudioClip clip { get; set; }
         public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = clip is not null; }
+        public void Play() { isPlaying = clip != null; }
         public void Pause() { isPlaying = false; }
         public void Stop() { isPlaying = false; }
     }
 
     public sealed class AudioListener : Behaviour
     {
-        public static float volume { get; set; } = 1f;
+        public static float volume = 1f;
     }
 
     public enum TextureFormat { RGB24 }
@@ -226,7 +207,6 @@ namespace UnityEngine
 
     public sealed class ParticleSystem : Component
     {
-        internal bool playing;
-        public void Play(bool withChildren) { playing = true; }
+        public void Play(bool withChildren) { }
     }
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float smoothDeltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float timeScale { get; set; } = 1f;
+        public static float timeScale = 1f;
 
         internal static void Advance(float dt)
         {
@@ -31,7 +31,7 @@ namespace UnityEngine
 
     public enum KeyCode { Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, BackQuote, Quote, DoubleQuote, Q, KeypadPlus, KeypadMinus }
 
-    public enum TouchPhase { Began, Moved, Ended }
+    public enum TouchPhase { Began, Ended }
 
     public sealed class Input
     {
@@ -73,8 +73,8 @@ namespace UnityEngine
 
         static LogCallback logCallback;
 
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static RuntimePlatform platform = RuntimePlatform.Android;
+        public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
 
@@ -148,15 +148,15 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue) { return Prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
+        public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
         public static void SetInt(string key, int value) { Set(key, value); }
 
         public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { return Prefs.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
+        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
         public static void SetFloat(string key, float value) { Set(key, value); }
 
         public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { return Prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
+        public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
@@ -164,6 +164,13 @@ namespace UnityEngine
         public static void Save() { Write(); }
 
         internal static void Drop() { prefs = null; loadedFrom = null; }
+
+        // The stored value when it has the asked type, else the default.
+        static T Get<T>(string key, T defaultValue)
+        {
+            object v;
+            return Prefs.TryGetValue(key, out v) && v is T ? (T)v : defaultValue;
+        }
 
         static void Set(string key, object value) { Prefs[key] = value; Write(); }
 
@@ -173,7 +180,7 @@ namespace UnityEngine
             foreach (var kv in Prefs)
             {
                 string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-                string value = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+                string value = kv.Value is float ? ((float)kv.Value).ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
                 sb.Append(type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(value)).Append('\n');
             }
             File.WriteAllText(loadedFrom, sb.ToString());

@@ -23,18 +23,18 @@ namespace UnityEngine
         {
             this.url = url;
             string target = Rewrite(url);
-            Task.Run(async () =>
+            Task.Run(() =>
             {
                 try
                 {
-                    using var response = form == null
-                        ? await http.GetAsync(target)
-                        : await http.PostAsync(target, new FormUrlEncodedContent(form.fields));
-                    _bytes = await response.Content.ReadAsByteArrayAsync();
-                    _text = Encoding.UTF8.GetString(_bytes);
-                    if (!response.IsSuccessStatusCode) _error = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    using (var response = (form == null ? http.GetAsync(target) : http.PostAsync(target, new FormUrlEncodedContent(form.fields))).Result)
+                    {
+                        _bytes = response.Content.ReadAsByteArrayAsync().Result;
+                        _text = Encoding.UTF8.GetString(_bytes);
+                        if (!response.IsSuccessStatusCode) _error = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    }
                 }
-                catch (TaskCanceledException) { _error = "Request timeout"; }
+                catch (AggregateException e) { _error = e.InnerException is TaskCanceledException ? "Request timeout" : e.InnerException.Message; }
                 catch (Exception e) { _error = e.Message; }
                 done = true;
             });
@@ -43,13 +43,14 @@ namespace UnityEngine
         public bool isDone { get { return done; } }
         public string error { get { return done ? _error : null; } }
         public string text { get { return done ? _text : ""; } }
-        public string url { get; }
+        public string url { get; private set; }
 
         // The texture takes the downloaded PNG's size; anything else gives Unity's 8x8 placeholder.
         public void LoadImageIntoTexture(Texture2D tex)
         {
             if (!done) return;
-            if (!Texture.PngSize(_bytes, out int w, out int h)) { w = 8; h = 8; }
+            int w, h;
+            if (!Texture.PngSize(_bytes, out w, out h)) { w = 8; h = 8; }
             tex.width = w;
             tex.height = h;
         }
