@@ -111,7 +111,7 @@ class Play
 
     // Static state outlives a test: each static field of the game and its global stand-ins goes
     // back to its first value, a fresh object where that was one (EntityFactory's offset needs
-    // Main.Instance, and keeps its value); then the engine and Futile forget their scene.
+    // Main.Instance, and keeps its value); then the engine forgets its scene.
     static readonly Dictionary<FieldInfo, object> firstValues = typeof(global::Main).Assembly.GetTypes()
         .Where(t => t.Namespace == null && t.Name != "EntityFactory" && !t.IsGenericTypeDefinition
             && !t.IsDefined(typeof(CompilerGeneratedAttribute), false))
@@ -131,6 +131,5 @@ class Play
             pair.Key.SetValue(null, value);
         }
         EngineLoop.Reset();
-        Futile.Reset();
     }
 }

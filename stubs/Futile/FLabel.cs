@@ -23,7 +23,6 @@ public class FLabel : FNode
     // Glyphs are not measured: each character counts as this share of the font size in width, each line as one font size in height.
     internal const float CharWidthPerFontSize = 0.6f;
 
-    protected string _fontName;
     protected string _text;
     protected float _fontSize;
     protected float _anchorX = 0.5f;
@@ -34,7 +33,6 @@ public class FLabel : FNode
 
     protected FLabel(string fontName, string text, float fontSize)
     {
-        _fontName = fontName;
         _fontSize = fontSize;
         _text = text ?? "";
         UpdateTextRect();
@@ -76,18 +74,11 @@ public class FDFontLabel : FLabel
     }
 }
 
+// Text is not drawn, so there is no font to load.
 public static class FDynamicFont
 {
-    static readonly HashSet<string> _loadedFonts = new HashSet<string>();
-
     public static void LoadDynamicFont(string fontName)
     {
-        _loadedFonts.Add(fontName);
-    }
-
-    internal static void ResetState()
-    {
-        _loadedFonts.Clear();
     }
 }
 
@@ -106,8 +97,6 @@ public class FPseudoHtmlText : FContainer
     protected float _maxWidth;
     protected float _lineOffset;
     protected PseudoHtmlTextAlign _textAlign;
-    protected FTextParams _textParams;
-    protected string _text = "";
     protected float _height;
 
     public FPseudoHtmlText(string fontName, float fontSize, string text, FTextParams textParams, float maxWidth, PseudoHtmlTextAlign textAlign)
@@ -119,7 +108,6 @@ public class FPseudoHtmlText : FContainer
     {
         _fontName = fontName;
         _fontSize = fontSize;
-        _textParams = textParams;
         _maxWidth = maxWidth;
         _textAlign = textAlign;
         _lineOffset = lineOffset;
@@ -132,7 +120,6 @@ public class FPseudoHtmlText : FContainer
     {
         string plain = Regex.Replace(text ?? "", @"<br\s*/?>", "\n", RegexOptions.IgnoreCase);
         plain = Regex.Replace(plain, "<[^>]*>", "");
-        _text = plain;
 
         RemoveAllChildren();
         string[] lines = plain.Split('\n');

@@ -10,14 +10,11 @@ public class FFacetType
 public class FSprite : FNode
 {
     protected FAtlasElement _element;
-    protected FFacetType _facetType;
     protected float _anchorX = 0.5f;
     protected float _anchorY = 0.5f;
     protected Color _color = Color.white;
     protected Rect _textureRect;
-    protected Rect _localRect;
     protected bool _isAlphaDirty;
-    protected bool _isMeshDirty;
     bool _mirror;
 
     protected FSprite()
@@ -31,9 +28,7 @@ public class FSprite : FNode
 
     protected void Init(FFacetType facetType, FAtlasElement element, int numberOfFacetsNeeded)
     {
-        _facetType = facetType;
         _element = element;
-        _isMeshDirty = true;
         UpdateLocalVertices();
     }
 
@@ -45,19 +40,11 @@ public class FSprite : FNode
     {
         float w = contentWidth, h = contentHeight;
         _textureRect = new Rect(-_anchorX * w, -_anchorY * h, w, h);
-        _localRect = _textureRect;
-        _isMeshDirty = true;
     }
 
     public virtual void HandleElementChanged()
     {
         UpdateLocalVertices();
-    }
-
-    public override void Redraw(bool shouldForceDirty, bool shouldUpdateDepth)
-    {
-        _isAlphaDirty = false;
-        _isMeshDirty = false;
     }
 
     public FAtlasElement element
@@ -86,28 +73,23 @@ public class FSprite : FNode
         set { scaleY = contentHeight != 0 ? value / contentHeight : 0f; }
     }
 
-    public Color color { get { return _color; } set { _color = value; _isAlphaDirty = true; } }
+    public Color color { get { return _color; } set { _color = value; } }
 
     public Rect textureRect { get { return _textureRect; } }
-    public Rect localRect { get { return _localRect; } }
+    public Rect localRect { get { return _textureRect; } }
 
     // Shows the element flipped left to right.
-    public bool Mirror { get { return _mirror; } set { _mirror = value; _isMeshDirty = true; } }
+    public bool Mirror { get { return _mirror; } set { _mirror = value; } }
 }
 
 public class FSliceSprite : FSprite
 {
     protected float _width, _height;
-    protected float _insetTop, _insetRight, _insetBottom, _insetLeft;
 
     public FSliceSprite(string elementName, float width, float height, float insetTop, float insetRight, float insetBottom, float insetLeft)
     {
         _width = width;
         _height = height;
-        _insetTop = insetTop;
-        _insetRight = insetRight;
-        _insetBottom = insetBottom;
-        _insetLeft = insetLeft;
         Init(FFacetType.defaultFacetType, Futile.atlasManager.GetElementWithName(elementName), 9);
     }
 
@@ -133,7 +115,7 @@ public class FRepeatSprite : FSprite
     protected override float contentWidth { get { return _width; } }
     protected override float contentHeight { get { return _height; } }
 
-    public float scrollY { get { return _scrollY; } set { _scrollY = value; _isMeshDirty = true; } }
+    public float scrollY { get { return _scrollY; } set { _scrollY = value; } }
 }
 
 public class FUnityParticleSystemNode : FNode

@@ -10,7 +10,7 @@ public class Futile : MonoBehaviour
     static FScreen _screen;
     static FTouchManager _touchManager;
     static FAtlasManager _atlasManager;
-    static readonly List<Action> _updateCallbacks = new List<Action>();
+    static List<Action> _updateCallbacks = new List<Action>();
 
     public static bool shouldRemoveAtlasElementFileExtensions = true;
     public static string resourceSuffix = "";
@@ -24,12 +24,8 @@ public class Futile : MonoBehaviour
     {
         get
         {
-            if (_instance == null)
-            {
-                var go = new GameObject("Futile");
-                var futile = go.AddComponent<Futile>();
-                if (_instance == null) _instance = futile;
-            }
+            // Awake makes the new component the instance.
+            if (_instance == null) new GameObject("Futile").AddComponent<Futile>();
             return _instance;
         }
     }
@@ -38,21 +34,6 @@ public class Futile : MonoBehaviour
     public static FScreen screen { get { return _screen ?? (_screen = new FScreen(new FutileParams(false, false, true, true))); } }
     public static FTouchManager touchManager { get { return _touchManager ?? (_touchManager = new FTouchManager()); } }
     public static FAtlasManager atlasManager { get { return _atlasManager ?? (_atlasManager = new FAtlasManager()); } }
-
-    public static void Reset()
-    {
-        _instance = null;
-        _stage = null;
-        _screen = null;
-        _touchManager = null;
-        _atlasManager = null;
-        _updateCallbacks.Clear();
-        shouldRemoveAtlasElementFileExtensions = true;
-        resourceSuffix = "";
-        FSoundManager.ResetState();
-        FDynamicFont.ResetState();
-        RXRandom.ResetState();
-    }
 
     void Awake()
     {
@@ -81,9 +62,6 @@ public class Futile : MonoBehaviour
         _screen = new FScreen(futileParams);
         resourceSuffix = _screen.resourceSuffix;
         camera.backgroundColor = futileParams.backgroundColor;
-        if (_stage == null) _stage = new FStage();
-        if (_touchManager == null) _touchManager = new FTouchManager();
-        if (_atlasManager == null) _atlasManager = new FAtlasManager();
     }
 
     internal static void AddUpdateCallback(Action callback)

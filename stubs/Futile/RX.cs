@@ -4,16 +4,11 @@ using UnityEngine;
 
 public static class RXRandom
 {
-    static System.Random _random = new System.Random();
+    static readonly System.Random _random = new System.Random();
 
     public static float Range(float low, float high)
     {
         return low + (float)_random.NextDouble() * (high - low);
-    }
-
-    internal static void ResetState()
-    {
-        _random = new System.Random();
     }
 }
 
