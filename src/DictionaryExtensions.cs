@@ -12,7 +12,7 @@ public static class DictionaryExtensions  {
 			}
 			catch(System.Exception e)
 			{
-				ConsoleLog.Log("Error trying to cast " + dic[field].GetType().ToString() + " into type " + typeof(T).ToString() + " : " + e.Message);
+				ConsoleLog.Log("Error trying to cast " + (dic[field] == null ? "null" : dic[field].GetType().ToString()) + " into type " + typeof(T).ToString() + " : " + e.Message);
 			}
 		return default(T);
 	}
@@ -26,7 +26,7 @@ public static class DictionaryExtensions  {
 			}
 			catch(System.Exception e)
 			{
-				ConsoleLog.Log("Error trying to cast " + dic[field].GetType().ToString() + " into type " + typeof(T).ToString() + " : " + e.Message);
+				ConsoleLog.Log("Error trying to cast " + (dic[field] == null ? "null" : dic[field].GetType().ToString()) + " into type " + typeof(T).ToString() + " : " + e.Message);
 			}
 		return defaultvalue;
 	}
@@ -50,7 +50,7 @@ public static class DictionaryExtensions  {
 		string str = "{";
 		foreach(var pair in dic)
 		{
-			str += "{" + pair.Key + "=" + pair.Value.ToString();
+			str += "{" + pair.Key + "=" + pair.Value;
 			str += "}\n";
 		}
 		str += "}\n";

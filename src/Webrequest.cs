@@ -39,12 +39,12 @@ public class Webrequest : MonoBehaviour {
 	
 	/// <summary>
 	/// The type must match exactly, so a long stored under "value" read as int gives default. A
-	/// missing key or a non-dictionary also gives default.
+	/// missing or null value or a non-dictionary also gives default.
 	/// </summary>
 	public static T GetDicoValue<T>(object o) {
 		if (o != null && o.GetType() == typeof(Dictionary<string, object>)) {
 			var d = o as Dictionary<string, object>;
-			if (d.ContainsKey("value")) {
+			if (d.ContainsKey("value") && d["value"] != null) {
 				var value = d["value"];
 				if (value.GetType() == typeof(T)) {
 					return (T)value;

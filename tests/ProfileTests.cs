@@ -32,4 +32,14 @@ public class ProfileTests
         Assert.Equal(4, Profile.Life);
         Assert.Equal("ann", Profile.Username);
     }
+
+    [Fact]
+    public void NullFieldsInTheProfileReadAsDefaultsAndTheRaceStillStarts()
+    {
+        using var web = new LocalWeb();
+        var play = new Play(before: () => PlayerPrefs.SetString("profile", "{\"life\":null,\"tab\":null}"));
+        Assert.Equal(0, Profile.Life);
+        Assert.Contains("sedan.png", play.Sprites());
+        Assert.Contains("{tab=}", Profile.Dictionary.Dump());
+    }
 }

@@ -53,6 +53,7 @@ public class ServerTests
         global::Main.Instance.SendJsonRequest("verify", "{}", (s, response, dico) => answer = dico);
         Assert.True(LocalWeb.Until(play, () => answer != null));
         Assert.Equal(1, Webrequest.GetDicoValue<int>(answer));
+        Assert.Equal(0, Webrequest.GetDicoValue<int>(new Dictionary<string, object> { { "value", null } }));
         Assert.DoesNotContain("/live.api.example/getmessages", asked);
     }
 }
