@@ -113,7 +113,7 @@ public class Data {
 	/// </summary>
 	protected static object loadcsv(string csvtext, string destFile, bool tsv)
 	{
-		string[] lines = csvtext.Split('\n');
+		string[] lines = csvtext.TrimEnd('\n').Split('\n');
 		
 		string[] headerfields = (tsv) ? lines[0].Split(separatorstsv) : lines[0].Split(separators);
 
@@ -126,13 +126,13 @@ public class Data {
 			
 				var dict = new Dictionary<string,object>();
 						
-				// Rows with fewer fields than the header throw IndexOutOfRangeException, and this
-				// includes an empty trailing line; Split always returns at least one field, so
-				// this check is always true.
+				// The trailing newline is cut before the split, and a row with fewer fields than
+				// the header leaves the missing columns out; Split always returns at least one
+				// field, so this check is always true.
 				var fields = (tsv) ? line.Split(separatorstsv) : line.Split(separators);
 				if (fields.Length > 0)
 				{
-					for (int n = 1; n < headerfields.Length; n++) //skip first column
+					for (int n = 1; n < headerfields.Length && n < fields.Length; n++) //skip first column
 					{		
 						int parsedstring;
 						// Integer cells become int and everything else stays a string, so "1.5"
@@ -173,7 +173,7 @@ public class Data {
 						
 			var fields = (tsv) ? line.Split(separatorstsv) : line.Split(separators);
 			
-			for (int n = 0; n < headerfields.Length; n++)
+			for (int n = 0; n < headerfields.Length && n < fields.Length; n++)
 			{		
 				int parsedstring;
 				if (Int32.TryParse(fields[n], out parsedstring))

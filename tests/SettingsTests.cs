@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -23,6 +24,22 @@ public class SettingsTests
         Assert.Equal("1.2.3", PlayerPrefs.GetString("version"));
         Assert.Equal(".", PlayerPrefs.GetString("mark"));
         Assert.True(Data.crosspromoactive);
+    }
+
+    [Fact]
+    public void CsvEndingWithANewlineOrWithAShortRowLoads()
+    {
+        var map = (Dictionary<string, object>)CsvData.Load("map,price,name\ncar01,100,Sedan\ncar02,200\n");
+        Assert.Equal(200, ((Dictionary<string, object>)map["car02"])["price"]);
+        Assert.Equal(2, map.Count);
+        var list = (List<object>)CsvData.Load("id,name\n1,Ann\n2\n");
+        Assert.Equal(2, list.Count);
+        Assert.Equal(2, ((Dictionary<string, object>)list[1])["id"]);
+    }
+
+    class CsvData : Data
+    {
+        public static object Load(string text) { return loadcsv(text, "test.csv", false); }
     }
 
     [Fact]
