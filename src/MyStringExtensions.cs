@@ -53,7 +53,7 @@ public static class MyStringExtensions {
 		return Convert.ToInt32(s);
 	}
 	public static float ToFloat(this string s) {
-		return Convert.ToSingle(s);
+		return Convert.ToSingle(s, System.Globalization.CultureInfo.InvariantCulture);
 	}
 	
 	/// <summary>

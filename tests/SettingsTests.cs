@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -24,6 +25,21 @@ public class SettingsTests
         Assert.Equal("1.2.3", PlayerPrefs.GetString("version"));
         Assert.Equal(".", PlayerPrefs.GetString("mark"));
         Assert.True(Data.crosspromoactive);
+    }
+
+    [Fact]
+    public void SheetDecimalsReadTheSameOnACommaLocale()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            using var web = new LocalWeb((path, body) => LocalWeb.Ok("spawndelaymax\t1.5\nversion\t1.2.3\n"));
+            var play = new Play();
+            LocalWeb.Until(play, () => PlayerPrefs.HasKey("version"));
+            Assert.Equal(1.5f, PlayerPrefs.GetFloat("spawndelaymax"));
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]
