@@ -3,7 +3,8 @@ using System;
 public static class MyStringExtensions {
 	public static string pathForBundleResource(string file)
 	{
-		string bundlesFolder = UnityEngine.Application.dataPath.Replace("Data", string.Empty);
+		string dataPath = UnityEngine.Application.dataPath;
+		string bundlesFolder = dataPath.EndsWith("Data") ? dataPath.Substring(0, dataPath.Length - "Data".Length) : dataPath;
 		return System.IO.Path.Combine(bundlesFolder, file);
 	}
 
