@@ -479,8 +479,9 @@ public class Profile
         {
             Dictionary<string, object> d = new Dictionary<string, object>();
             d["values"] = messagestosend;
+            List<Dictionary<string, object>> sent = new List<Dictionary<string, object>>(messagestosend);
             
-            Main.Instance.SendJsonRequest("sendmessage", d.toJson(), new Webrequest.RequestResponseDelegate(SendMessageResponse));
+            Main.Instance.SendJsonRequest("sendmessage", d.toJson(), delegate(Webrequest.RequestStatus s, string response, object dico) { SendMessageResponse(s, response, dico, sent); });
         }
 
         SendGameToDelete(null);
@@ -525,11 +526,11 @@ public class Profile
                                                );
     }
     
-    protected void SendMessageResponse(Webrequest.RequestStatus s, string response, object jsonobject)
+    protected void SendMessageResponse(Webrequest.RequestStatus s, string response, object jsonobject, List<Dictionary<string, object>> sent)
     {
         if (s == Webrequest.RequestStatus.RequestSucceeded)
         {
-            messagestosend.Clear();
+            messagestosend.RemoveAll(sent.Contains);
         }
     }
 
@@ -544,15 +545,16 @@ public class Profile
             Dictionary<string, object> d = new Dictionary<string, object>();
             d["values"] = messagestodelete;
             d.Add("h", Webrequest.md5(messagestodelete[0] + "_ERASE_SALT_PLACEHOLDER").ToLower());
+            List<object> sent = new List<object>(messagestodelete);
             
-            Main.Instance.SendJsonRequest("erasemessages", d.toJson(), new Webrequest.RequestResponseDelegate(DeleteMessageResponse));
+            Main.Instance.SendJsonRequest("erasemessages", d.toJson(), delegate(Webrequest.RequestStatus s, string response, object dico) { DeleteMessageResponse(s, response, dico, sent); });
         }
     }
-    protected void DeleteMessageResponse(Webrequest.RequestStatus s, string response, object jsonobject)
+    protected void DeleteMessageResponse(Webrequest.RequestStatus s, string response, object jsonobject, List<object> sent)
     {
         if (s == Webrequest.RequestStatus.RequestSucceeded)
         {
-            messagestodelete.Clear();
+            messagestodelete.RemoveAll(sent.Contains);
         }
     }
     #endregion
@@ -606,13 +608,14 @@ public class Profile
         Dictionary<string, object> d = new Dictionary<string, object>();
         d["keys"] = gametodelete;
         d.Add("h", Webrequest.md5(gametodelete[0] + "_DELETEGAME_SALT_PLACEHOLDER").ToLower());
+        List<string> sent = new List<string>(gametodelete);
 
         Main.Instance.SendJsonRequest("deletegame", d.toJson(),
                                        delegate(Webrequest.RequestStatus s, string response, object dico)
                                        {
                                            if (s == Webrequest.RequestStatus.RequestSucceeded)
                                            {
-                                               gametodelete.Clear();
+                                               gametodelete.RemoveAll(sent.Contains);
 
                                                if (a != null)
                                                {
