@@ -70,6 +70,7 @@ public class Webrequest : MonoBehaviour {
 				dlg(RequestStatus.RequestFailed, www.error, null);
 			}
 		}  
+		www.Dispose();
 		
 		// Destruction waits a frame, after the callback has run.
 		EventManager.Instance.InvokeNextFrame(delegate {
@@ -90,6 +91,7 @@ public class Webrequest : MonoBehaviour {
 		// even when the download reported an error.
 		Texture2D t = new Texture2D (900, 1600, TextureFormat.RGB24, false);
 		www.LoadImageIntoTexture (t);
+		www.Dispose ();
 				
 		imageRequestCompletionHandler(t);
 		EventManager.Instance.InvokeNextFrame(delegate {

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
     // Real HTTP on a background task: a GET, or a form POST when a WWWForm is given. `yield return www` waits for it.
-    public sealed class WWW
+    public sealed class WWW : IDisposable
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 
@@ -54,6 +54,9 @@ namespace UnityEngine
             tex.width = w;
             tex.height = h;
         }
+
+        // Frees the downloaded data.
+        public void Dispose() { _bytes = new byte[0]; _text = ""; }
 
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
 
