@@ -52,7 +52,20 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        public bool enabled = true;
+        bool _enabled = true;
+
+        // As in Unity, a behaviour on its GameObject gets OnDisable when turned off and OnEnable when turned on again.
+        public bool enabled
+        {
+            get { return _enabled; }
+            set
+            {
+                if (_enabled == value) return;
+                _enabled = value;
+                MonoBehaviour mb = this as MonoBehaviour;
+                if ((object)mb != null && !destroyed && !gameObject.destroyed && gameObject.components.Contains(this)) Messages.Send(mb, value ? "OnEnable" : "OnDisable");
+            }
+        }
     }
 
     public class MonoBehaviour : Behaviour
@@ -112,6 +125,7 @@ namespace UnityEngine
             EngineLoop.Register(c);
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null) Messages.Send(mb, "Awake");
+            if (mb != null && mb.enabled) Messages.Send(mb, "OnEnable");
             return c;
         }
 

@@ -121,7 +121,7 @@ namespace UnityEngine
             return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
         }
 
-        // A live copy: every component is made and given its fields first, then each one's Awake runs in order.
+        // A live copy: every component is made and given its fields first, then each one's Awake (and OnEnable when enabled) runs in order.
         internal static GameObject Instantiate(GameObject original, Vector3? position, Quaternion? rotation)
         {
             var go = new GameObject(original.name + "(Clone)") { tag = original.tag };
@@ -140,7 +140,13 @@ namespace UnityEngine
                 made.Add(c);
             }
             foreach (var c in made) { go.components.Add(c); EngineLoop.Register(c); }
-            foreach (var c in made) if (c is MonoBehaviour) Messages.Send((MonoBehaviour)c, "Awake");
+            foreach (var c in made)
+            {
+                var mb = c as MonoBehaviour;
+                if ((object)mb == null) continue;
+                Messages.Send(mb, "Awake");
+                if (mb.enabled) Messages.Send(mb, "OnEnable");
+            }
             return go;
         }
     }
