@@ -117,7 +117,7 @@ public class FAnimatedSpriteComponent : MonoBehaviour, ISpriteContainer {
 		if (container.container == null) {
 			var scont = gameObject.transform.parent.gameObject.GetComponent(typeof(ISpriteContainer)) as ISpriteContainer;
 			if (scont != null) {
-				scont.Container.AddChild(container);
+				Parent = scont.Container;
 			}
 		}
 
@@ -125,6 +125,19 @@ public class FAnimatedSpriteComponent : MonoBehaviour, ISpriteContainer {
 	    container.SetPosition(gameObject.transform.position.x, (gameObject.transform.position.y + gameObject.transform.position.z));
 	    container.isVisible = true;
 	}
+
+    /// <summary>
+    /// Puts back what OnDisable took away; the sprite exists only once Start has run.
+    /// </summary>
+    public void OnEnable()
+    {
+        if (sprite != null) {
+            container.AddChildAtIndex(sprite, 0);
+        }
+        if (parent != null) {
+            parent.AddChild(container);
+        }
+    }
 
     public void OnDisable()
     {

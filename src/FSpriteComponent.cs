@@ -73,13 +73,25 @@ public class FSpriteComponent : MonoBehaviour, ISpriteContainer {
 		if (container.container == null) {
 			var scont = gameObject.transform.parent.gameObject.GetComponent(typeof(ISpriteContainer)) as ISpriteContainer;
 			if (scont != null) {
-				scont.Container.AddChild(container);
+				Parent = scont.Container;
 			}
 		}
 
 		container.SetPosition(gameObject.transform.position.x, (gameObject.transform.position.y + gameObject.transform.position.z));
 		container.isVisible = true;
 	}
+
+    /// <summary>
+    /// Puts back what OnDisable took away: the sprite first in the container, the container in
+    /// its parent.
+    /// </summary>
+    public void OnEnable()
+    {
+        container.AddChildAtIndex(sprite, 0);
+        if (parent != null) {
+            parent.AddChild(container);
+        }
+    }
 
     public void OnDisable()
     {

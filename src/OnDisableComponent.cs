@@ -9,9 +9,10 @@ public class OnDisableComponent : MonoBehaviour {
     }
 
 	/// <summary>
-	/// OnDisableEvent runs from OnDestroy, when the object is destroyed.
+	/// OnDisableEvent runs when the component or its object is disabled, and on destruction while
+	/// enabled.
 	/// </summary>
-	void OnDestroy () {
+	void OnDisable () {
         if (OnDisableEvent != null)
         {
             OnDisableEvent();

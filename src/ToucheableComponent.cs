@@ -6,7 +6,7 @@ public class ToucheableComponent : MonoBehaviour, FSingleTouchableInterface, FCa
     public int touchpriority = 1;
     public float expansionAmount = 10;
 
-    public void Start() {
+    public void OnEnable() {
         Futile.touchManager.AddSingleTouchTarget(this);
     }
 

@@ -162,4 +162,33 @@ public class DriveTests
         Assert.DoesNotContain("Pause", play.Labels());
         Assert.Contains("gameover.png", play.Sprites());
     }
+
+    // A road object turned off leaves the screen and the touches, and comes back whole when turned on.
+    [Fact]
+    public void ARoadObjectTurnedOffAndOnAgainIsDrawnAndTouchedAgain()
+    {
+        var play = new Play(Quiet);
+        var sign = play.Page.gameObject.CreateChild("sign");
+        sign.transform.position = new Vector3(64, 150, 0);
+        var sprite = sign.AddComponent<FSpriteComponent>();
+        var touch = sign.AddComponent<ToucheableComponent>();
+        touch.touchpriority = 100;
+        int touches = 0, disables = 0;
+        touch.OnTouch += () => touches++;
+        var ondisable = sign.AddComponent<OnDisableComponent>();
+        ondisable.OnDisableEvent = () => disables++;
+        var smoke = EntityFactory.CreateFX(play.Page.gameObject.GetSpriteContainer(), new Vector2(64, 100), 0, "smoke", "cycle").GetComponent<FAnimatedSpriteComponent>();
+        play.Wait(0.1f);
+        var parts = new Behaviour[] { sprite, touch, ondisable, smoke };
+        foreach (var part in parts) part.enabled = false;
+        Assert.Equal(1, disables);
+        Assert.Null(sprite.Container.container);
+        Assert.DoesNotContain(play.Nodes(), n => n.node == sprite.Sprite || n.node == smoke.Sprite);
+        foreach (var part in parts) part.enabled = true;
+        play.Wait(0.1f);
+        Assert.Contains(play.Nodes(), n => n.node == smoke.Sprite);
+        var drawn = play.Nodes().Single(n => n.node == sprite.Sprite);
+        play.Tap(drawn.x, drawn.y);
+        Assert.Equal(1, touches);
+    }
 }
