@@ -125,7 +125,8 @@ public class FSpriteComponent : MonoBehaviour, ISpriteContainer {
     {
         // Stops every iTween on this GameObject, including a running rotate animation.
         iTween.Stop(gameObject);
-        container.scale = 1f;
+        gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+        updatescaleanim();
         sprite.y = height;
     }
 
@@ -149,7 +150,7 @@ public class FSpriteComponent : MonoBehaviour, ISpriteContainer {
 
     protected void updaterotateanim()
     {
-        sprite.rotation = gameObject.transform.localRotation.y;
+        sprite.rotation = gameObject.transform.localRotation.eulerAngles.y;
     }
 
     void UpdateHeight(float h)

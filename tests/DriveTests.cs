@@ -191,4 +191,22 @@ public class DriveTests
         play.Tap(drawn.x, drawn.y);
         Assert.Equal(1, touches);
     }
+
+    [Fact]
+    public void ASpriteTurnsHalfATurnAndItsPulseStopsAtItsOwnSize()
+    {
+        var play = new Play(Quiet);
+        var sign = play.Page.gameObject.CreateChild("sign").AddComponent<FSpriteComponent>();
+        sign.shadowsprite = new FSprite("Futile_White");
+        sign.StartRotateAnim(0);
+        play.Wait(0.5f);
+        Assert.InRange(sign.Sprite.rotation, 80f, 100f);
+        sign.StopRotateAnim();
+        sign.StartScaleAnim();
+        play.Wait(0.5f);
+        Assert.True(sign.Sprite.scale > 1.02f);
+        sign.StopScaleAnim();
+        Assert.Equal(1f, sign.Sprite.scale);
+        Assert.Equal(1f, sign.shadowsprite.scale);
+    }
 }
