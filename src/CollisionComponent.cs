@@ -13,12 +13,6 @@ public class CollisionComponent : MonoBehaviour {
         {
             OnCollisionEnter(collision.gameObject);
         }
-        // The other object's listeners are raised too, with this object as the argument.
-        CollisionComponent collide = collision.gameObject.GetComponent<CollisionComponent>();
-        if ((collide != null) && (collide.OnCollisionEnter != null))
-        {
-            collide.OnCollisionEnter(gameObject);
-        }
     }
 
     void OnTriggerEnter2D(Collider2D collider)
@@ -27,10 +21,5 @@ public class CollisionComponent : MonoBehaviour {
         {
             OnCollisionEnter(collider.gameObject);
         }
-        CollisionComponent collide = collider.gameObject.GetComponent<CollisionComponent>();
-        if ((collide != null) && (collide.OnCollisionEnter != null))
-        {
-            collide.OnCollisionEnter(gameObject);
-        } 
     }
 }

@@ -32,6 +32,8 @@ public class ThrowableComponent : MonoBehaviour {
         current_bounce = 0;
         current_time = 0;
         current_height = 0;
+        // Unsubscribing first keeps a throw that starts before the last one ends from stepping twice.
+        EventManager.Instance.StepLogic -= ThrowUpdate;
         EventManager.Instance.StepLogic += ThrowUpdate;
     }
 

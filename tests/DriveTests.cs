@@ -193,6 +193,32 @@ public class DriveTests
     }
 
     [Fact]
+    public void OneContactRaisesEachListenerOnceAndAThrowStartedAgainLandsOnceOnTime()
+    {
+        var play = new Play(Quiet);
+        var hits = new List<string>();
+        foreach (var name in new[] { "a", "b" })
+        {
+            var g = new GameObject(name);
+            g.transform.position = new Vector3(10, 10, 0);
+            g.AddComponent<BoxCollider2D>().size = new Vector2(4, 4);
+            if (name == "a") g.AddComponent<Rigidbody2D>();
+            g.AddComponent<CollisionComponent>().OnCollisionEnter += other => hits.Add(name + ">" + other.name);
+        }
+        var ball = new GameObject("ball").AddComponent<ThrowableComponent>();
+        int landed = 0;
+        ball.OnThrowFinish += () => landed++;
+        ball.Throw(new Vector3(0, 0, 0), new Vector3(0, 100, 0), 10, 1f);
+        play.Wait(0.5f);
+        Assert.Equal(new[] { "a>b", "b>a" }, hits.OrderBy(h => h));
+        ball.Throw(new Vector3(0, 0, 0), new Vector3(0, 100, 0), 10, 1f);
+        play.Wait(0.75f);
+        Assert.Equal(0, landed);
+        play.Wait(0.5f);
+        Assert.Equal(1, landed);
+    }
+
+    [Fact]
     public void ASpriteTurnsHalfATurnAndItsPulseStopsAtItsOwnSize()
     {
         var play = new Play(Quiet);
