@@ -108,10 +108,10 @@ public class FAnimatedSpriteInstance:FSprite {
 		frameIndex=(int)(time*30);
 		
 		
-		// An event fires once when the raw index crosses its frame, and it is then removed from
-		// the list. Looping animations therefore do not repeat it.
+		// An event fires once when the raw index reaches its frame (frame 0 on the first step), and
+		// it is then removed from the list. Looping animations therefore do not repeat it.
 		foreach (var e in animevents) {
-			if (prevFrameIndex<e.frame && frameIndex>=e.frame) {
+			if (prevFrameIndex<=e.frame && frameIndex>=e.frame) {
 				EventManager.Instance.InvokeNextFrame(e.action);
 				executedevents.Add(e);
 			}
@@ -152,6 +152,8 @@ public class FAnimatedSpriteInstance:FSprite {
 			this.loopanim=loop;
 			this.playing=true;
 			this.element=currentAnim.frames[frameIndex].element;
+			// Events queued for the animation played before count its frames, not this one's.
+			animevents.Clear();
 			if (endanimaction!=null) {
 				// The end action is queued as a frame event on the last frame, so it runs the
 				// first time playback reaches that frame.

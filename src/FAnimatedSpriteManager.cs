@@ -30,17 +30,19 @@ public class FAnimatedSpriteManager
                 }
 
                 // "Spritename/Animname_00" splits into Spritename, Animname and "00", giving index
-                // 0. Fewer than three parts throws IndexOutOfRangeException, and a non-numeric
-                // third part throws FormatException.
+                // 0. A name with fewer than three parts or a non-numeric third part, such as an
+                // image loaded from a folder, is a normal sprite too.
                 string[] names = item.name.Split (new char[] {
                     '/',
                     ':',
                     '.',
                     '_'
                 });
+                if (names.Length < 3 || int.TryParse (names [2], out index) == false) {
+                    continue;
+                }
                 spriteName = names [0];
                 animName = names [1];
-                index = Convert.ToInt32 (names [2]);
 
                 FAnimatedSprite sprite = null;
                 // On a miss, TryGetValue leaves sprite null, so the first frame of a name creates

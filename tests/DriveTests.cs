@@ -219,6 +219,23 @@ public class DriveTests
     }
 
     [Fact]
+    public void AnAnimationRunsOnlyItsOwnEventsFromFrameZeroAndAFolderImageIsNoAnimation()
+    {
+        var play = new Play(Quiet);
+        Futile.atlasManager.LoadAtlasFromTexture("Images/sign", new Texture2D(8, 8, TextureFormat.RGB24, false));
+        Assert.Equal(8, new FAnimatedSpriteManager().SpriteLibrary["smoke"].animations["cycle"].frames.Count);
+        var smoke = new FAnimatedSpriteInstance("smoke");
+        Futile.stage.AddChild(smoke);
+        var fired = new List<string>();
+        smoke.PlayAnim("cycle", false, () => fired.Add("first end"));
+        play.Wait(0.1f);
+        smoke.PlayAnim("cycle", true);
+        smoke.AnimEvents.Add(new FrameEvent { frame = 0, action = () => fired.Add("frame 0") });
+        play.Wait(0.5f);
+        Assert.Equal(new[] { "frame 0" }, fired);
+    }
+
+    [Fact]
     public void ASpriteTurnsHalfATurnAndItsPulseStopsAtItsOwnSize()
     {
         var play = new Play(Quiet);
