@@ -36,6 +36,11 @@ public class ShuffleBag<T>
 	public void Remove(T item)
 	{
 		items.Remove(item);
+		
+		if (cursor >= items.Count)
+		{
+			cursor = 0;
+		}
 	}
 	
 	public T Next()
@@ -63,6 +68,11 @@ public class ShuffleBag<T>
 		T item = items[next];
 		
 		items.RemoveAt(next);
+		
+		if (cursor >= items.Count)
+		{
+			cursor = 0;
+		}
 		
 		return item;
 	}

@@ -252,4 +252,20 @@ public class DriveTests
         Assert.Equal(1f, sign.Sprite.scale);
         Assert.Equal(1f, sign.shadowsprite.scale);
     }
+
+    [Fact]
+    public void AShuffleBagKeepsDrawingAfterItemsAreTakenOut()
+    {
+        for (int take = 0; take < 2; take++)
+        {
+            var bag = new ShuffleBag<int>();
+            bag.Add(1, 3);
+            bag.Add(2);
+            bag.Next();
+            bag.Next();
+            bag.Next();
+            if (take == 0) bag.Remove(1); else bag.NextAndRemove();
+            Assert.Contains(bag.Next(), new[] { 1, 2 });
+        }
+    }
 }
