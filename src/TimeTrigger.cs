@@ -18,6 +18,8 @@ public class TimeTrigger
 	public event SimpleDelegate OnSecond;
 	
 	public void Start(float timer, bool ignoretimescale = false) {
+		// A restart of a running timer drops its old subscription, so it never steps twice.
+		Stop();
 		currentTime = 0;
 		this.timer = timer;
 		if (ignoretimescale) {

@@ -82,4 +82,20 @@ public class LivesTests
         Assert.Contains("gameover.png", play.Sprites());
         Assert.DoesNotContain("Welcome back! Here are 50 free coins.", play.Labels());
     }
+
+    [Fact]
+    public void ATimerStartedAgainWhileRunningKeepsItsPace()
+    {
+        var play = new Play(DriveTests.Quiet);
+        var timer = new TimeTrigger();
+        int fired = 0;
+        timer.OnEvent += () => fired++;
+        timer.Start(2, true);
+        play.Wait(1f);
+        timer.Start(2, true);
+        play.Wait(1.5f);
+        Assert.Equal(0, fired);
+        play.Wait(1f);
+        Assert.Equal(1, fired);
+    }
 }
