@@ -195,7 +195,10 @@ public class FScrollableContainer: FContainer, FSingleTouchableInterface, FCaptu
 		if (touchRegion.Contains(touch.position)) {
 			touchpos.x=touch.position.x;
 			touchpos.y=touch.position.y;
+			// The drag starts from where the list is now, wherever ResetScroll or ScrollTo put it.
+			scroll.y=incontainer.y;
 			dragging=false;
+			toucheditem=null;
 			var localpos=incontainer.StageToLocal(touch.position);
 			for (int i=0; i<items.Count; i++) {
 				var item=items[i];
@@ -217,7 +220,7 @@ public class FScrollableContainer: FContainer, FSingleTouchableInterface, FCaptu
 		var Offset=touch.position-touchpos;
 		var maxscroll=Mathf.Max(height-this.touchRegion.Height,0);		
 		
-		// The offset is applied to the scroll saved at the last touch end, not to the live
+		// The offset is applied to the scroll saved when the touch began, not to the live
 		// position.
 		incontainer.y=Mathf.Clamp(scroll.y+Offset.y,0,maxscroll);
 		// A manual drag cancels any animated ScrollTo still running.
@@ -235,7 +238,7 @@ public class FScrollableContainer: FContainer, FSingleTouchableInterface, FCaptu
 	
 	
 	public void HandleSingleTouchEnded(FTouch touch) {
-		// Saves the scroll position as the base for the next drag.
+		// Saves the scroll position (the next touch saves it again as it begins).
 		scroll.y=incontainer.y;
 		var Offset=touch.position-touchpos;
 		// Repeats the drag check in case the final position crosses the threshold with no move
@@ -262,6 +265,8 @@ public class FScrollableContainer: FContainer, FSingleTouchableInterface, FCaptu
 	
 	public void HandleSingleTouchCanceled (FTouch touch) {
 		ConsoleLog.Log("HandleSingleTouchCanceled");
+		if (toucheditem!=null && toucheditem.ontouchcancel!=null) toucheditem.ontouchcancel();
+		toucheditem=null;
     }
 	
 }

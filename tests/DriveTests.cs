@@ -268,4 +268,35 @@ public class DriveTests
             Assert.Contains(bag.Next(), new[] { 1, 2 });
         }
     }
+
+    class Row : ScrollItem
+    {
+        public override Bounds2D Bounds { get { return new Bounds2D(0, y, 100, y + 100); } }
+    }
+
+    static FTouch At(float y) { return new FTouch { position = new Vector2(50, y) }; }
+
+    // A list three rows high seen through a window one row high: a drag moves it from where it stands.
+    [Fact]
+    public void AListDragStartsFromWhereResetScrollOrScrollToLeftIt()
+    {
+        var play = new Play(Quiet);
+        var list = new FScrollableContainer { TouchRegion = new Bounds2D(0, 0, 100, 100) };
+        for (int i = 0; i < 3; i++) list.AddChild(new Row());
+        var inner = Play.Field<FContainer>(list, "incontainer");
+        list.HandleSingleTouchBegan(At(10));
+        list.HandleSingleTouchMoved(At(60));
+        list.HandleSingleTouchEnded(At(60));
+        Assert.Equal(50f, inner.y);
+        list.ResetScroll();
+        list.HandleSingleTouchBegan(At(10));
+        list.HandleSingleTouchMoved(At(30));
+        list.HandleSingleTouchEnded(At(30));
+        Assert.Equal(20f, inner.y);
+        list.ScrollTo(list.Items[2]);
+        play.Wait(1f);
+        list.HandleSingleTouchBegan(At(50));
+        list.HandleSingleTouchMoved(At(30));
+        Assert.Equal(180f, inner.y);
+    }
 }
