@@ -10,9 +10,7 @@ public class CreditsPage : PopupComponent
     public void Start()
     {
         FContainer s = Popup.GetSpriteContainer();
-        // FontScale is cast to int before multiplying, so a fractional scale is truncated; 1.5
-        // gives size 40, not 60.
-        FDFontLabel title = new FDFontLabel("LuckiestGuy", Language.Get("Credits"), 40 * (int)Main.Instance.FontScale);
+        FDFontLabel title = new FDFontLabel("LuckiestGuy", Language.Get("Credits"), 40 * Main.Instance.FontScale);
         title.color = Color.black;
         title.SetPosition(0, 250 * Main.Instance.SpriteScale);
         s.AddChild(title);
@@ -29,12 +27,12 @@ public class CreditsPage : PopupComponent
         // characters.
         var sound = "Music<br/><br/>\"Run Amok\" Kevin MacLeod (incompetech.com)<br/><br/>Licensed under Creative Commons: By Attribution 3.0<br/>http://creativecommons.org/licenses/by/3.0/";
         // Text is wrapped in a style tag to make it black; the label's own colour is not set here.
-        FPseudoHtmlText p = new FPseudoHtmlText("LuckiestGuy", 20 * (int)Main.Instance.FontScale, "<style text-color='#000000'>" + sound + "</style>", new FTextParams(), 700 * Main.Instance.SpriteScale, PseudoHtmlTextAlign.Center, 0, null);
+        FPseudoHtmlText p = new FPseudoHtmlText("LuckiestGuy", 20 * Main.Instance.FontScale, "<style text-color='#000000'>" + sound + "</style>", new FTextParams(), 700 * Main.Instance.SpriteScale, PseudoHtmlTextAlign.Center, 0, null);
         p.x = 0;
         p.y = -50 * Main.Instance.SpriteScale;
         s.AddChild(p);
 
-        var cr = new FDFontLabel("LuckiestGuy", "©2014 LordeNex + Telleza", 20 * (int)Main.Instance.FontScale);
+        var cr = new FDFontLabel("LuckiestGuy", "©2014 LordeNex + Telleza", 20 * Main.Instance.FontScale);
         cr.color = Color.black;
         cr.SetPosition(0, -250 * Main.Instance.SpriteScale);
         s.AddChild(cr);

@@ -92,19 +92,19 @@ public class GameOverPopup : MonoBehaviour, FSingleTouchableInterface, FCaptured
         popupcontainer.AddChild(background);
 
         //Score label
-        FDFontLabel labelscoretitle = new FDFontLabel(Main.Instance.MainFont, "SCORE", 8 * (int) Main.Instance.FontScale);
+        FDFontLabel labelscoretitle = new FDFontLabel(Main.Instance.MainFont, "SCORE", 8 * Main.Instance.FontScale);
         labelscoretitle.color = Color.white;
         labelscoretitle.alignment = FLabelAlignment.Left;
         labelscoretitle.SetPosition(-30.0f, 28.0f);
         popupcontainer.AddChild(labelscoretitle);
 
-        labelscore = new FDFontLabel(Main.Instance.MainFont, "0", 8 * (int) Main.Instance.FontScale);
+        labelscore = new FDFontLabel(Main.Instance.MainFont, "0", 8 * Main.Instance.FontScale);
         labelscore.alignment = FLabelAlignment.Left;
         labelscore.color = Color.white;
         labelscore.SetPosition(-30.0f, 20.0f);
         popupcontainer.AddChild(labelscore);
 
-        labelcoins = new FDFontLabel(Main.Instance.MainFont, "0", 8 * (int)Main.Instance.FontScale);
+        labelcoins = new FDFontLabel(Main.Instance.MainFont, "0", 8 * Main.Instance.FontScale);
         labelcoins.color = Color.white;
         labelcoins.alignment = FLabelAlignment.Right;
         labelcoins.SetPosition(20.0f, 20.0f);
@@ -115,7 +115,7 @@ public class GameOverPopup : MonoBehaviour, FSingleTouchableInterface, FCaptured
         coinicon.SetPosition(21.0f, 20.0f);
         popupcontainer.AddChild(coinicon);
 
-        labelbestcoins = new FDFontLabel(Main.Instance.MainFont, "0", 8 * (int)Main.Instance.FontScale);
+        labelbestcoins = new FDFontLabel(Main.Instance.MainFont, "0", 8 * Main.Instance.FontScale);
         labelbestcoins.color = Color.white;
         labelbestcoins.alignment = FLabelAlignment.Right;
         labelbestcoins.SetPosition(20.0f, -5.0f);
@@ -127,13 +127,13 @@ public class GameOverPopup : MonoBehaviour, FSingleTouchableInterface, FCaptured
         popupcontainer.AddChild(coiniconbest);
 
         //Best Score label
-        FDFontLabel labelbesttitle = new FDFontLabel(Main.Instance.MainFont, "BEST", 8 * (int) Main.Instance.FontScale);
+        FDFontLabel labelbesttitle = new FDFontLabel(Main.Instance.MainFont, "BEST", 8 * Main.Instance.FontScale);
         labelbesttitle.alignment = FLabelAlignment.Left;
         labelbesttitle.color = Color.white;
         labelbesttitle.SetPosition(-30.0f, 5.0f);
         popupcontainer.AddChild(labelbesttitle);
 
-        labelbestscore = new FDFontLabel(Main.Instance.MainFont, "0", 8 * (int) Main.Instance.FontScale);
+        labelbestscore = new FDFontLabel(Main.Instance.MainFont, "0", 8 * Main.Instance.FontScale);
         labelbestscore.alignment = FLabelAlignment.Left;
         labelbestscore.color = Color.white;
         labelbestscore.SetPosition(-30.0f, -5.0f);

@@ -59,7 +59,7 @@ public class RefillPopup : MonoBehaviour, FSingleTouchableInterface, FCapturedTo
 														
 		string outofstr = "No more Lives left?";
 		
-		text = new FPseudoHtmlText(Main.Instance.MainFont, 8 * (int)Main.Instance.FontScale, "<style text-color='#000000'>" + outofstr + "</style>", new FTextParams(), 100, PseudoHtmlTextAlign.Center, 0, null);
+		text = new FPseudoHtmlText(Main.Instance.MainFont, 8 * Main.Instance.FontScale, "<style text-color='#000000'>" + outofstr + "</style>", new FTextParams(), 100, PseudoHtmlTextAlign.Center, 0, null);
 		text.x = 0;
 		text.y = 45;
 		popupcontainer.AddChild(text);

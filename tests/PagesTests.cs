@@ -27,6 +27,29 @@ public class PagesTests
         Assert.DoesNotContain("Exception", play.Output.ToString());
     }
 
+    // A label's drawn height: its font size, for one line.
+    static float Height(Play play, string text)
+    {
+        var rect = play.Nodes().Select(n => n.node).OfType<FLabel>().Last(l => l.text == text).textRect;
+        return rect.yMax - rect.yMin;
+    }
+
+    [Fact]
+    public void RussianTextIsAFifthSmallerOnTheCreditsAndTheGameOver()
+    {
+        var play = new Play(() => Language.SwitchLanguage("RU"));
+        var credits = global::Main.Instance.gameObject.CreateChild("CreditsPage").AddComponent<CreditsPage>();
+        credits.Show(new Vector2(100, 200));
+        play.Wait(0.6f);
+        Assert.Equal(32f, Height(play, "Credits"), 3);
+        Assert.Equal(16f, Height(play, "©2014 LordeNex + Telleza"), 3);
+        Assert.Equal(16f, Height(play, "Music"), 3);
+        play.Tap("btnclose.png");
+        CarsTests.Crash(play);
+        Assert.Equal(6.4f, Height(play, "SCORE"), 3);
+        Assert.Equal(6.4f, Height(play, "BEST"), 3);
+    }
+
     [Fact]
     public void CreditsShowTheirTextsOpenTheStudioSitesAndClose()
     {
