@@ -290,10 +290,12 @@ public class GameOverPopup : MonoBehaviour, FSingleTouchableInterface, FCaptured
         {
             // The restart is deferred to the next frame so it runs outside the timer's own OnEvent
             // callback. It re-reads energytimer so a changed preference applies from the next
-            // cycle.
+            // cycle, and stops the timer first, which a return from the background may have
+            // restarted meanwhile.
             EventManager.Instance.InvokeNextFrame(() =>
             {
                 energytimer = PlayerPrefs.GetInt("energytimer", 120);
+                livestimer.Stop();
                 livestimer.Start(energytimer, true);
             });
             // Each elapsed period adds one life, clamped to 0..maxlives.
@@ -307,6 +309,16 @@ public class GameOverPopup : MonoBehaviour, FSingleTouchableInterface, FCaptured
 
         Chartboost.didFailToLoadInterstitial += this.didFailToLoadInterstitial;
         Chartboost.didDisplayInterstitial += this.didDisplayInterstitial;
+    }
+
+    // The timer and the handlers subscribed in Awake go with the popup's object.
+    private void OnDestroy()
+    {
+        livestimer.Stop();
+        EventManager.Instance.OnEnterBackGround -= HandleOnEnterBackGround;
+        EventManager.Instance.OnEnterForeGround -= HandleOnEnterForeGround;
+        Chartboost.didFailToLoadInterstitial -= this.didFailToLoadInterstitial;
+        Chartboost.didDisplayInterstitial -= this.didDisplayInterstitial;
     }
 
     private void didFailToLoadInterstitial(CBLocation location, CBImpressionError error) {
@@ -329,8 +341,10 @@ public class GameOverPopup : MonoBehaviour, FSingleTouchableInterface, FCaptured
         int s = (int) (DateTime.Now - lasttime).TotalSeconds;
         // One life per full energytimer period, counting the time spent away plus the timer
         // progress saved on entering background. For example, 300 s away with tct 50 and
-        // energytimer 120 gives 350 / 120 = 2 lives, and the remainder is dropped.
+        // energytimer 120 gives 350 / 120 = 2 lives, and the timer goes on from the remainder.
         int newlives = (s + timerseconds) / energytimer;
+        livestimer.Stop();
+        livestimer.Start(energytimer - (s + timerseconds) % energytimer, true);
         ConsoleLog.Log("HandleOnEnterForeGround s=" + s.ToString() + " newlives=" + newlives.ToString() + " timerseconds=" + timerseconds.ToString() + " ticks=" + ticks.ToString());
         // 604000 seconds is just under seven days away. The gift is offered only while "cg" is
         // absent, and "cg" is set only when the player accepts it in Show.
