@@ -531,8 +531,9 @@ public class Main : MonoBehaviour, ISpriteContainer, FMultiTouchableInterface
                 {
                     StartCoroutine(Data.WebLoad(()=> 
                     {
-                        // After parameters reload, a fresh GamePage becomes the game page and is
-                        // shown so it picks up the new values.
+                        // After parameters reload, a fresh GamePage replaces the old one, which is
+                        // destroyed, and is shown so it picks up the new values.
+                        GameObject.Destroy(gamepage);
                         gamepage = EntityFactory.CreatePage(gameObject, "GamePage");
                         GoToPage(gamepage, PageTransitionType.Immediate);
                     }
@@ -747,7 +748,16 @@ public class Main : MonoBehaviour, ISpriteContainer, FMultiTouchableInterface
 
         GameObject.Destroy(gamepage);
 
+        GameObject oldgamepage = gamepage;
+
         gamepage = EntityFactory.CreatePage(gameObject, "GamePage");
+
+        // A game page on display gives way to the new one at once; from another page (the
+        // language page) the new one is shown when that page goes back to it.
+        if (currentPage == oldgamepage)
+        {
+            GoToPage(gamepage, PageTransitionType.Immediate);
+        }
     }
 
     /// <summary>

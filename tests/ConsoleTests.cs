@@ -31,15 +31,19 @@ public class ConsoleTests
     }
 
     [Fact]
-    public void KeyThreeReloadsTheSettingsIntoAFreshGamePageThatBecomesTheGamePage()
+    public void KeyThreeReloadsTheSettingsIntoAFreshGamePageThatReplacesTheOldOne()
     {
         using var web = new LocalWeb();
-        var play = new Play(before: DevBuild);
+        var play = new Play(before: () => { DevBuild(); PlayerPrefs.SetInt("energytimer", 5); PlayerPrefs.SetString("profile", "{\"life\":10}"); });
         var first = global::Main.Instance.Gamepage;
         Key(KeyCode.Q);
         Key(KeyCode.Alpha3);
         Assert.True(LocalWeb.Until(play, () => Play.Field<GameObject>(global::Main.Instance, "currentPage") != first));
         Assert.Same(global::Main.Instance.Gamepage, Play.Field<GameObject>(global::Main.Instance, "currentPage"));
+        // Only the new page's timer adds lives: one in five and a half seconds.
+        int lives = global::Main.Instance.Profile.Life;
+        play.Wait(5.5f);
+        Assert.Equal(lives + 1, global::Main.Instance.Profile.Life);
     }
 
     [Fact]

@@ -27,6 +27,21 @@ public class PagesTests
         Assert.DoesNotContain("Exception", play.Output.ToString());
     }
 
+    [Fact]
+    public void ChangingTheLanguageOnTheGamePageShowsTheNewGamePage()
+    {
+        var play = new Play();
+        var main = global::Main.Instance;
+        Language.SwitchLanguage("FR");
+        main.LanguageChanged();
+        play.Wait(0.1f);
+        Assert.Same(main.Gamepage, Play.Field<GameObject>(main, "currentPage"));
+        Assert.Single(play.Sprites(), "roadtile");
+        play.Tap(30, 60);
+        play.Wait(1f);
+        Assert.True(int.Parse(Play.Field<FDFontLabel>(play.Page, "labelscore").text) > 0);
+    }
+
     // A label's drawn height: its font size, for one line.
     static float Height(Play play, string text)
     {
