@@ -122,14 +122,16 @@ public class RefillPopup : MonoBehaviour, FSingleTouchableInterface, FCapturedTo
 			Color.white, Color.white, 8,
 		  	false, 250, 100);			
 		
-		// Unity Ads rewards only a Finished result; a skipped or failed video calls nothing, so
-		// the popup stays open and the music stays paused until it is closed.
+		// Unity Ads rewards only a Finished result; a skipped or failed video only resumes the
+		// music, and the popup stays open.
 		unidyadsoptions = new UnityEngine.Advertisements.ShowOptions();
         unidyadsoptions.pause = true;
         unidyadsoptions.resultCallback = (result) => {
             if (result == UnityEngine.Advertisements.ShowResult.Finished) {
                 // Reward player
                 videoCb(0);
+            } else {
+                MusicManager.Instance.ResumeMusic();
             }
         };
 	}
@@ -251,7 +253,7 @@ public class RefillPopup : MonoBehaviour, FSingleTouchableInterface, FCapturedTo
 	
 	/// <summary>
 	/// Unity Ads is tried first and Chartboost second; music is paused for the video and resumed in
-	/// videoCb or in the no-offer branch.
+	/// videoCb, after a skipped or failed Unity video, or in the no-offer branch.
 	/// </summary>
 	public void OnBtnFreeLives()
 	{

@@ -213,6 +213,10 @@ public class StorePopup : MonoBehaviour, FSingleTouchableInterface, FCapturedTou
 			{
 				videoCb(videorewardcoins);
 			}
+			else
+			{
+				MusicManager.Instance.ResumeMusic();
+			}
 		};
 	}
 	

@@ -81,6 +81,24 @@ public class ShopTests
     }
 
     [Fact]
+    public void ASkippedVideoRewardsNothingAndTheMusicPlaysAgain()
+    {
+        var play = CrashWith(0);
+        var music = global::Main.Instance.gameObject.GetComponent<AudioSource>();
+        UnityEngine.Advertisements.Advertisement.SetVideoResultForTest(UnityEngine.Advertisements.ShowResult.Skipped);
+        play.Wait(1f);
+        Open(play, "btnaddred.png");
+        play.Tap("slicebtnblue2.png");
+        Assert.True(music.isPlaying);
+        Assert.Equal(19, global::Main.Instance.Profile.Life);
+        play.Tap("btnclose.png");
+        Open(play, "slicebtnyellow.png");
+        play.Tap("slicebtnblue2.png");
+        Assert.True(music.isPlaying);
+        Assert.Equal(0, Bank());
+    }
+
+    [Fact]
     public void AnUnpaidPurchaseOffersARetryThatBuysTheCoinsOncePaid()
     {
         var play = CrashWith(0);
