@@ -20,8 +20,8 @@ using UnityEngine;
 			languages.Add (LanguageCode.PT.ToString (), "Português");
 			languages.Add (LanguageCode.IT.ToString (), "Italiano");
 			languages.Add (LanguageCode.RU.ToString (), "Русский");
-			languages.Add (LanguageCode.ZH.ToString (), "中國傳統");
-			languages.Add (LanguageCode.ZH_TW.ToString (), "简体中国");
+			languages.Add (LanguageCode.ZH.ToString (), "简体中国");
+			languages.Add (LanguageCode.ZH_TW.ToString (), "中國傳統");
 			languages.Add (LanguageCode.JA.ToString (), "日本の");
 			
 			EntityFactory.CreateButtonGameObject(this.gameObject, new Vector2 (Futile.screen.width - 40 * Main.Instance.SpriteScale, Futile.screen.height - 40 * Main.Instance.SpriteScale), new System.Action (OnBtnBack), string.Empty, "btnclose.png", "btnclose.png",  "LuckiestGuy", Color.white, Color.black, 24);
@@ -39,12 +39,12 @@ using UnityEngine;
 					Language.SwitchLanguage (curlang);
 					Main.Instance.LanguageChanged ();
 				};
-				btn.SetPosition (Futile.screen.halfWidth + x * Main.Instance.SpriteScale, Futile.screen.height - (i+1) * (Futile.screen.height / 6));
+				btn.SetPosition (Futile.screen.halfWidth + x * Main.Instance.SpriteScale, Futile.screen.height - (i+1) * (Futile.screen.height / 7));
 				
 				this.AddChild (btn);
 				
 				i++;
-				if (i == 5) {
+				if (i == 6) {
 					x = 125;
 					i = 0;
 				}

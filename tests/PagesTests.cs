@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -40,6 +42,28 @@ public class PagesTests
         play.Tap(30, 60);
         play.Wait(1f);
         Assert.True(int.Parse(Play.Field<FDFontLabel>(play.Page, "labelscore").text) > 0);
+    }
+
+    [Fact]
+    public void ElevenLanguagesEachGetTheirOwnButton()
+    {
+        string folder = Path.Combine(AppContext.BaseDirectory, "Resources", "Languages");
+        var added = Enum.GetNames(typeof(LanguageCode)).Select(c => Path.Combine(folder, c + ".txt")).Where(f => !File.Exists(f)).ToList();
+        try
+        {
+            foreach (var f in added) File.WriteAllText(f, "");
+            var play = new Play();
+            var page = EntityFactory.CreatePage(global::Main.Instance.gameObject, "LanguagePage");
+            global::Main.Instance.GoToPage(page);
+            play.Wait(0.1f);
+            var c = page.GetSpriteContainer();
+            var spots = Enumerable.Range(0, c.GetChildCount()).Select(i => c.GetChildAt(i)).OfType<StdButton>().Select(b => b.x + "," + b.y);
+            Assert.Equal(12, spots.Distinct().Count());
+        }
+        finally
+        {
+            foreach (var f in added) File.Delete(f);
+        }
     }
 
     // A label's drawn height: its font size, for one line.
