@@ -116,16 +116,16 @@ public class ConsoleLog
         logfile.Flush();
         logtexts[cursor] = text;
 
+        // Advance after writing, so cursor always points at the next slot to overwrite, which is
+        // also the oldest, before the text is rebuilt from it.
+        cursor = (cursor + 1) % maxlines;
+
         if (consoleexceptiontxt.isVisible && consoleexceptiontxt.stage != null)
         {
 
             UpdateText();
 
         }
-
-        // Advance after writing, so cursor always points at the next slot to overwrite, which is
-        // also the oldest.
-        cursor = (cursor + 1) % maxlines;
     }
 
     protected void HandleLog(string logString, string stackTrace, LogType type)

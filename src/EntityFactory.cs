@@ -117,6 +117,7 @@ class EntityFactory
         c.btnclicked = btnclicked;
         c.fontName = fontName;
         c.color = color;
+        c.fontColor = fontcolor;
         c.fontSize = fontSize;
         c.sliced = sliced;
         c.Create();

@@ -45,11 +45,11 @@ public class EveryplayManager : MonoBehaviour
     {
         Debug.Log ("IMPACT: VIDEO COMPLETE : " + rewardItemKey + " - " + skipped);
 
-        // This runs for skipped videos too. The callback stays set, so a later completion runs it
-        // again.
-        if (_callback != null) {
+        // Only a watched video runs the callback, and each shown video runs it at most once.
+        if (_callback != null && !skipped) {
             _callback ();
         }
+        _callback = null;
     }
 
     public void ApplifierImpactVideoStarted ()

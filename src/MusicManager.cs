@@ -242,9 +242,8 @@ public class MusicManager : MonoBehaviour
     public void StopMusic()
     {
         audio.Stop();
-        // The clip is dropped but not unloaded here; UnloadMusic is the call that frees it.
-        _currentMusicClip = null;
-        _currentMusicPath = string.Empty;
+        // The clip is unloaded as its reference is dropped, so nothing keeps it in memory.
+        UnloadMusic();
     }
 	
     public void PauseMusic()

@@ -74,8 +74,10 @@ public class PopupComponent : PageComponent, FSingleTouchableInterface, FCapture
     {
         iTween.Stop(gameObject);
 
-        // Removes the overlay and the popup from the page before the GameObjects are destroyed.
+        // Removes the overlay and the popup from the page, and the page from the stage, before the
+        // GameObjects are destroyed.
         page.RemoveAllChildren();
+        page.RemoveFromContainer();
 
         Futile.touchManager.RemoveSingleTouchTarget(this);
 
