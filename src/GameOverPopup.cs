@@ -290,12 +290,10 @@ public class GameOverPopup : MonoBehaviour, FSingleTouchableInterface, FCaptured
         {
             // The restart is deferred to the next frame so it runs outside the timer's own OnEvent
             // callback. It re-reads energytimer so a changed preference applies from the next
-            // cycle, and stops the timer first, which a return from the background may have
-            // restarted meanwhile.
+            // cycle.
             EventManager.Instance.InvokeNextFrame(() =>
             {
                 energytimer = PlayerPrefs.GetInt("energytimer", 120);
-                livestimer.Stop();
                 livestimer.Start(energytimer, true);
             });
             // Each elapsed period adds one life, clamped to 0..maxlives.
@@ -343,7 +341,6 @@ public class GameOverPopup : MonoBehaviour, FSingleTouchableInterface, FCaptured
         // progress saved on entering background. For example, 300 s away with tct 50 and
         // energytimer 120 gives 350 / 120 = 2 lives, and the timer goes on from the remainder.
         int newlives = (s + timerseconds) / energytimer;
-        livestimer.Stop();
         livestimer.Start(energytimer - (s + timerseconds) % energytimer, true);
         ConsoleLog.Log("HandleOnEnterForeGround s=" + s.ToString() + " newlives=" + newlives.ToString() + " timerseconds=" + timerseconds.ToString() + " ticks=" + ticks.ToString());
         // 604000 seconds is just under seven days away. The gift is offered only while "cg" is
