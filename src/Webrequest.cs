@@ -13,8 +13,8 @@ public class Webrequest : MonoBehaviour {
 		RequestFailed = 0, 
 		RequestSucceeded = 1
 	}
-	private static string baseurl = "http://live.api.example/";
-	private static string betaurl = "http://beta.api.example/";	
+	private static string baseurl = "https://live.api.example/";
+	private static string betaurl = "https://beta.api.example/";	
 	
 	public delegate void RequestResponseDelegate(RequestStatus s, string response, object dico);
 	protected RequestResponseDelegate dlg;

@@ -74,7 +74,7 @@ public class SettingsTests
 // ("/live.api.example/getuserid"); answer gets the path and the body and gives status and bytes.
 sealed class LocalWeb : IDisposable
 {
-    static readonly string[] hosts = { "https://docs.google.com/", "http://live.api.example/", "http://beta.api.example/", "http://promo.example/" };
+    static readonly string[] hosts = { "https://docs.google.com/", "https://live.api.example/", "https://beta.api.example/", "http://promo.example/" };
     readonly HttpListener http = new HttpListener();
     readonly string oldRewrite = Environment.GetEnvironmentVariable("WWW_REWRITE");
 
