@@ -42,10 +42,9 @@ public class StdMessageBox : MonoBehaviour, FSingleTouchableInterface, FCaptured
         background = new FSliceSprite("slicebtnnocolor.png", 116 * 1, 100 * 1, 8 * 1, 8 * 1, 8 * 1, 8 * 1);
         popupcontainer.AddChild(background);
 
-        // FontScale is truncated to an int, so a scale of 1.5 gives a size of 8, not 12.
         text = new FPseudoHtmlText(
             Main.Instance.MainFont,
-            8 * (int) Main.Instance.FontScale,
+            8 * Main.Instance.FontScale,
             string.Empty,
             new FTextParams(),
             100,

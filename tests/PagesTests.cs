@@ -74,7 +74,7 @@ public class PagesTests
     }
 
     [Fact]
-    public void RussianTextIsAFifthSmallerOnTheCreditsAndTheGameOver()
+    public void RussianTextIsAFifthSmallerOnTheCreditsTheGameOverAndTheMessageBox()
     {
         var play = new Play(() => Language.SwitchLanguage("RU"));
         var credits = global::Main.Instance.gameObject.CreateChild("CreditsPage").AddComponent<CreditsPage>();
@@ -87,6 +87,10 @@ public class PagesTests
         CarsTests.Crash(play);
         Assert.Equal(6.4f, Height(play, "SCORE"), 3);
         Assert.Equal(6.4f, Height(play, "BEST"), 3);
+        Application.internetReachability = NetworkReachability.NotReachable;
+        global::Main.Instance.SendJsonRequest("getmessages", "{}", (s, response, dico) => { });
+        play.Wait(0.5f);
+        Assert.Equal(6.4f, Height(play, "Could not connect..."), 3);
     }
 
     [Fact]
