@@ -3,13 +3,13 @@ using UnityEngine;
 public class DestroyOnCollideComponent : MonoBehaviour {
     
 	// Use this for initialization
-	void Start () {
+	void OnEnable () {
         // Needs a CollisionComponent on the same GameObject.
         CollisionComponent collision = gameObject.GetComponent<CollisionComponent>();
         collision.OnCollisionEnter += OnCollision;
 	}
 
-    void Disable()
+    void OnDisable()
     {
         CollisionComponent collision = gameObject.GetComponent<CollisionComponent>();
         collision.OnCollisionEnter -= OnCollision;
