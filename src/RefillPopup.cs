@@ -31,7 +31,7 @@ public class RefillPopup : MonoBehaviour, FSingleTouchableInterface, FCapturedTo
 	protected GameObject fbrequestbtn;
 	protected GameObject freelivesbtn;
 	
-	protected UnityEngine.Advertisements.ShowOptions unidyadsoptions;
+	protected UnityEngine.Advertisements.ShowOptions unityadsoptions;
 	
 	public Action OnClose;
 		
@@ -124,9 +124,9 @@ public class RefillPopup : MonoBehaviour, FSingleTouchableInterface, FCapturedTo
 		
 		// Unity Ads rewards only a Finished result; a skipped or failed video only resumes the
 		// music, and the popup stays open.
-		unidyadsoptions = new UnityEngine.Advertisements.ShowOptions();
-        unidyadsoptions.pause = true;
-        unidyadsoptions.resultCallback = (result) => {
+		unityadsoptions = new UnityEngine.Advertisements.ShowOptions();
+        unityadsoptions.pause = true;
+        unityadsoptions.resultCallback = (result) => {
             if (result == UnityEngine.Advertisements.ShowResult.Finished) {
                 // Reward player
                 videoCb(0);
@@ -265,7 +265,7 @@ public class RefillPopup : MonoBehaviour, FSingleTouchableInterface, FCapturedTo
 		ConsoleLog.Log("Unity Ads:" + UnityEngine.Advertisements.Advertisement.isReady().ToString() + "  Chartboost Ads:" + ChartboostSDK.Chartboost.hasRewardedVideo(CBLocation.Default).ToString());
 		if (UnityEngine.Advertisements.Advertisement.isReady())
 		{
-			UnityEngine.Advertisements.Advertisement.Show(null, unidyadsoptions);
+			UnityEngine.Advertisements.Advertisement.Show(null, unityadsoptions);
 		}
 		else if (ChartboostSDK.Chartboost.hasRewardedVideo(CBLocation.Default))
 		{

@@ -23,7 +23,7 @@ public class StorePopup : MonoBehaviour, FSingleTouchableInterface, FCapturedTou
 	protected GameObject btnnoconnection;
 	protected List<GameObject> buttons = new List<GameObject>();
 	
-	protected ShowOptions unidyadsoptions;
+	protected ShowOptions unityadsoptions;
 	
 	protected int videorewardcoins = 20;
 	
@@ -206,9 +206,9 @@ public class StorePopup : MonoBehaviour, FSingleTouchableInterface, FCapturedTou
 		Chartboost.didCacheRewardedVideo += didCacheRewardedVideo;
 		Chartboost.didDisplayRewardedVideo += didDisplayRewardedVideo;
 			
-		unidyadsoptions = new ShowOptions();
-		unidyadsoptions.pause = true;
-		unidyadsoptions.resultCallback = delegate(ShowResult result) {
+		unityadsoptions = new ShowOptions();
+		unityadsoptions.pause = true;
+		unityadsoptions.resultCallback = delegate(ShowResult result) {
 			if(result == ShowResult.Finished)
 			{
 				videoCb(videorewardcoins);
@@ -252,7 +252,7 @@ public class StorePopup : MonoBehaviour, FSingleTouchableInterface, FCapturedTou
 		MusicManager.Instance.PauseMusic();
 		ConsoleLog.Log("Unity Ads:" + Advertisement.isReady().ToString() + "  Chartboost Ads:" + Chartboost.hasRewardedVideo(CBLocation.Default).ToString());
 		if(Advertisement.isReady())
-			Advertisement.Show(null, unidyadsoptions);
+			Advertisement.Show(null, unityadsoptions);
 		else if(Chartboost.hasRewardedVideo(CBLocation.Default))
 		{
 			Main.Instance.Loadingscreen.Show(0.5f);
