@@ -2,12 +2,12 @@ public static class  ArrayExtensions {
 	/// <summary>
 	/// A null array is ignored. For reference types every slot holds the same instance.
 	/// </summary>
-	public static void Init<T>(this T[] array, T defaultVaue) {
+	public static void Init<T>(this T[] array, T defaultValue) {
 		if (array == null) {
 			return;
 		}
 		for(var i=0;i<array.Length;i++) {
-			array[i] = defaultVaue;
+			array[i] = defaultValue;
 		}
 	}
 }

@@ -61,12 +61,12 @@ public class CrosspromoPopup : MonoBehaviour, FSingleTouchableInterface, FCaptur
         GoogleAnalytics.LogEvent("OnClickCrossPromo", string.Empty, string.Empty);
         
         // The coroutine opens the link on its first step, before Close runs.
-        StartCoroutine(OpenCrossPromoAdd());
+        StartCoroutine(OpenCrossPromoAd());
         Close();
         
     }
 
-    public IEnumerator OpenCrossPromoAdd()
+    public IEnumerator OpenCrossPromoAd()
     {
         // The stored link wins; the literal is the fallback when none has been saved.
         string crosspromolink = PlayerPrefs.GetString("crosspromolink", "http://bit.ly/pixel-cars");

@@ -134,12 +134,12 @@ public class Data {
 				{
 					for (int n = 1; n < headerfields.Length && n < fields.Length; n++) //skip first column
 					{		
-						int parsedstring;
+						int parsedint;
 						// Integer cells become int and everything else stays a string, so "1.5"
 						// stays a string.
-						if (Int32.TryParse(fields[n], out parsedstring))
+						if (Int32.TryParse(fields[n], out parsedint))
 						{
-							dict[headerfields[n]] = parsedstring;
+							dict[headerfields[n]] = parsedint;
 						}
 						else
 						{
@@ -175,10 +175,10 @@ public class Data {
 			
 			for (int n = 0; n < headerfields.Length && n < fields.Length; n++)
 			{		
-				int parsedstring;
-				if (Int32.TryParse(fields[n], out parsedstring))
+				int parsedint;
+				if (Int32.TryParse(fields[n], out parsedint))
 				{
-					dict[headerfields[n]] = parsedstring;
+					dict[headerfields[n]] = parsedint;
 				}
 				else
 				{

@@ -395,8 +395,8 @@ public class GameOverPopup : MonoBehaviour, FSingleTouchableInterface, FCaptured
 
     protected void OnBtnSettings()
     {
-        GameObject optionppopup = Main.Instance.gameObject.CreateChild("OptionsPopup");
-        OptionsPopup s = optionppopup.AddComponent<OptionsPopup>();
+        GameObject optionspopup = Main.Instance.gameObject.CreateChild("OptionsPopup");
+        OptionsPopup s = optionspopup.AddComponent<OptionsPopup>();
         s.Show();
     }
 

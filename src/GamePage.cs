@@ -527,8 +527,8 @@ using UnityEngine;
 			}
 
 			if (Main.Instance.giftiz) {
-				int misionscore = PlayerPrefs.GetInt ("giftizmissionscore", 1000);
-				if (this_score >= misionscore) {
+				int missionscore = PlayerPrefs.GetInt ("giftizmissionscore", 1000);
+				if (this_score >= missionscore) {
 					GiftizBinding.missionComplete ();
 				}
 			}
@@ -622,7 +622,7 @@ using UnityEngine;
 			}
 		}
 
-		private void ex ()
+		private void Restart ()
 		{
 			this.DestroyObjects ();
 			this.StartGame ();

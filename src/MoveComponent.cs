@@ -3,9 +3,9 @@ using UnityEngine;
 public class MoveComponent : MonoBehaviour {
     public Vector3 SpeedDir = new Vector3();
 
-    public void SetSpeedDir(Vector3 newspeedir)
+    public void SetSpeedDir(Vector3 newspeeddir)
     {
-        SpeedDir = newspeedir;
+        SpeedDir = newspeeddir;
         // Only a nonzero vertical speed turns the sprite to face the direction; purely horizontal
         // speed keeps its rotation.
         if (SpeedDir.y != 0)

@@ -92,10 +92,10 @@ public class StorePopup : MonoBehaviour, FSingleTouchableInterface, FCapturedTou
 		labelvideo.x = -16;
 		coinicon1.x = -14;
 		
-		var btn0 = EntityFactory.CreateButtonGameObject(popup, new Vector2(0f, 60f), OnBtnVideo, "    FREE", "slicebtnblue2.png", "slicebtnblue2.png", Main.Instance.MainFont, Color.white, Color.white, 12, true, 100, 24);
+		var videobtn = EntityFactory.CreateButtonGameObject(popup, new Vector2(0f, 60f), OnBtnVideo, "    FREE", "slicebtnblue2.png", "slicebtnblue2.png", Main.Instance.MainFont, Color.white, Color.white, 12, true, 100, 24);
 		
-		btn0.GetSpriteContainer().AddChild(labelvideo);
-		btn0.GetSpriteContainer().AddChild(coinicon1);
+		videobtn.GetSpriteContainer().AddChild(labelvideo);
+		videobtn.GetSpriteContainer().AddChild(coinicon1);
 		
 		rewardlabel = labelvideo;
 		
@@ -198,8 +198,8 @@ public class StorePopup : MonoBehaviour, FSingleTouchableInterface, FCapturedTou
 		
 		btnnoconnection = EntityFactory.CreateButtonGameObject(popup, new Vector2(0, 30), OnBtnNoConnection, "NO CONNECTION", "slicebtnorange.png", "slicebtnorange.png", Main.Instance.MainFont, Color.white, Color.white);
 		
-		var btn5 = EntityFactory.CreateButtonGameObject(popup, new Vector2(Futile.screen.halfWidth-10, Futile.screen.halfHeight-20), OnBtnClose, string.Empty, "btnclose.png", "btnclose.png", Main.Instance.MainFont, Color.white, Color.white, 8, false, 250, 100);
-		var stdbtn = btn5.GetComponent<StdButtonComponent>();
+		var closebtn = EntityFactory.CreateButtonGameObject(popup, new Vector2(Futile.screen.halfWidth-10, Futile.screen.halfHeight-20), OnBtnClose, string.Empty, "btnclose.png", "btnclose.png", Main.Instance.MainFont, Color.white, Color.white, 8, false, 250, 100);
+		var stdbtn = closebtn.GetComponent<StdButtonComponent>();
 		stdbtn.Btn.hitRect = stdbtn.Btn.hitRect.CloneWithExpansion(10);
 		
 		Chartboost.didFailToLoadRewardedVideo += didFailToLoadRewardedVideo;

@@ -22,12 +22,12 @@ public class ThrowableComponent : MonoBehaviour {
     /// time is the total for all bounces, split evenly: 2 seconds over 4 bounces gives 0.5 each.
     /// numbounce must be at least 1.
     /// </summary>
-    public void Throw(Vector3 from, Vector3 to, float heigth, float time, int numbounce = 1)
+    public void Throw(Vector3 from, Vector3 to, float height, float time, int numbounce = 1)
     {
         this.numbounce = numbounce;
         this.from = from;
         this.to = to;
-        this.height = heigth;
+        this.height = height;
         this.time = time / numbounce;
         current_bounce = 0;
         current_time = 0;
