@@ -6,9 +6,9 @@ public static class ColorTools {
 	/// 0).
 	/// </summary>
 	public static Color ColorFromHexa(uint hexa) {
-	    float r = (float)((hexa >> 16) & 0xFF);
-	    float g = (float)((hexa >>  8) & 0xFF);
-	    float b = (float)((hexa >>  0) & 0xFF);
+	    float r = (hexa >> 16) & 0xFF;
+	    float g = (hexa >>  8) & 0xFF;
+	    float b = (hexa >>  0) & 0xFF;
 	    return new Color (r/255f, g/255f, b/255f);
 	}
 }

@@ -42,7 +42,7 @@ class EntityFactory
         {
             // A one-shot animation destroys its own object when it ends; otherwise it loops
             // forever.
-            e.PlayAnim(0, false, new Action(() => { UnityEngine.Object.Destroy(g); }));
+            e.PlayAnim(0, false, () => { UnityEngine.Object.Destroy(g); });
         }
         else
         {

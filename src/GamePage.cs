@@ -198,7 +198,7 @@ using UnityEngine;
 			copyright.SetPosition (Futile.screen.halfWidth, 8);
 			AddChild (copyright);
 
-			btngiftiz = EntityFactory.CreateButtonGameObject (this.gameObject, new Vector2 (10, 30), new System.Action (OnBtnGiftiz), string.Empty, "giftiz_logo.png", "giftiz_logo.png", Main.Instance.MainFont, new Color (1, 1, 1, .6f), Color.white, 8);
+			btngiftiz = EntityFactory.CreateButtonGameObject (this.gameObject, new Vector2 (10, 30), OnBtnGiftiz, string.Empty, "giftiz_logo.png", "giftiz_logo.png", Main.Instance.MainFont, new Color (1, 1, 1, .6f), Color.white, 8);
 
 			EventManager.Instance.OnEnterBackGround += OnBtnPause;
 

@@ -24,7 +24,7 @@ using UnityEngine;
 			languages.Add (LanguageCode.ZH_TW.ToString (), "中國傳統");
 			languages.Add (LanguageCode.JA.ToString (), "日本の");
 			
-			EntityFactory.CreateButtonGameObject(this.gameObject, new Vector2 (Futile.screen.width - 40 * Main.Instance.SpriteScale, Futile.screen.height - 40 * Main.Instance.SpriteScale), new System.Action (OnBtnBack), string.Empty, "btnclose.png", "btnclose.png",  "LuckiestGuy", Color.white, Color.black, 24);
+			EntityFactory.CreateButtonGameObject(this.gameObject, new Vector2 (Futile.screen.width - 40 * Main.Instance.SpriteScale, Futile.screen.height - 40 * Main.Instance.SpriteScale), OnBtnBack, string.Empty, "btnclose.png", "btnclose.png",  "LuckiestGuy", Color.white, Color.black, 24);
 		
 			int i = 0;
 			int x = -125;

@@ -367,8 +367,8 @@ public class Main : MonoBehaviour, ISpriteContainer, FMultiTouchableInterface
 
         if (amazon)
         {
-            AGSClient.ServiceReadyEvent += new Action(serviceReadyHandler);
-            AGSClient.ServiceNotReadyEvent += new Action<string>(serviceNotReadyHandler);
+            AGSClient.ServiceReadyEvent += serviceReadyHandler;
+            AGSClient.ServiceNotReadyEvent += serviceNotReadyHandler;
 
             bool enableLogging = true;
             bool allowSysWarnings = false;
