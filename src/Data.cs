@@ -47,7 +47,7 @@ public class Data {
 				string[] fields = line.Split(separatorstsv);
 				if (fields.Length >= 2)
 				{
-					string fieldstring = fields[1].ToString();
+					string fieldstring = fields[1];
 					// Numbers containing ',' or '.' are stored as floats and all others as ints,
 					// so "3.0" is stored as a float and GetInt on that key returns its default.
 					if (fieldstring.isNumeric())

@@ -1059,11 +1059,9 @@ public class Main : MonoBehaviour, ISpriteContainer, FMultiTouchableInterface
 
         bottomleft = false;
 
-        FTouch[] array = touches;
-        
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < touches.Length; i++)
         {
-            FTouch touch = array[i];
+            FTouch touch = touches[i];
 
             if (toprightrect.Contains(touch.position))
             {

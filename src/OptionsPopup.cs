@@ -48,7 +48,7 @@ public class OptionsPopup : MonoBehaviour, FSingleTouchableInterface, FCapturedT
 
         // Nine-slice background of 116x126 with 8-unit borders on every side; the corners keep
         // their size when it is stretched.
-        background = new FSliceSprite("slicebtnnocolor.png", 116 * 1, 126 * 1, 8 * 1, 8 * 1, 8 * 1, 8 * 1);
+        background = new FSliceSprite("slicebtnnocolor.png", 116, 126, 8, 8, 8, 8);
         popupcontainer.AddChild(background);
 
         FDFontLabel title = new FDFontLabel(Main.Instance.MainFont, "Options", 16);

@@ -11,7 +11,7 @@ public class PlayerCarComponent : MonoBehaviour
     /// </summary>
     protected int nextslot = 2;    //actually the current slot, but when it is in motion it should be the next slot during that time
     public int numslot = 5;
-    protected int slotsize = 16 * 1;
+    protected int slotsize = 16;
     protected bool dead;
     protected float y;
 

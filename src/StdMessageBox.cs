@@ -39,7 +39,7 @@ public class StdMessageBox : MonoBehaviour, FSingleTouchableInterface, FCaptured
 
         container.AddChild(greyoverlay);
 
-        background = new FSliceSprite("slicebtnnocolor.png", 116 * 1, 100 * 1, 8 * 1, 8 * 1, 8 * 1, 8 * 1);
+        background = new FSliceSprite("slicebtnnocolor.png", 116, 100, 8, 8, 8, 8);
         popupcontainer.AddChild(background);
 
         text = new FPseudoHtmlText(
