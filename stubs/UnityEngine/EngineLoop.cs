@@ -211,6 +211,13 @@ namespace UnityEngine
             if (m != null) Call(mb, m, null, out result);
         }
 
+        // A new behaviour wakes as in Unity: Awake, then OnEnable when it is enabled.
+        internal static void Wake(MonoBehaviour mb)
+        {
+            Send(mb, "Awake");
+            if (mb.enabled) Send(mb, "OnEnable");
+        }
+
         // Every behaviour of the object: the method with one parameter gets the value, one without gets called bare.
         internal static void SendToObject(GameObject go, string name, bool hasValue, object value)
         {

@@ -124,8 +124,7 @@ namespace UnityEngine
             components.Add(c);
             EngineLoop.Register(c);
             MonoBehaviour mb = c as MonoBehaviour;
-            if (mb != null) Messages.Send(mb, "Awake");
-            if (mb != null && mb.enabled) Messages.Send(mb, "OnEnable");
+            if (mb != null) Messages.Wake(mb);
             return c;
         }
 

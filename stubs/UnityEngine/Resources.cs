@@ -140,13 +140,7 @@ namespace UnityEngine
                 made.Add(c);
             }
             foreach (var c in made) { go.components.Add(c); EngineLoop.Register(c); }
-            foreach (var c in made)
-            {
-                var mb = c as MonoBehaviour;
-                if ((object)mb == null) continue;
-                Messages.Send(mb, "Awake");
-                if (mb.enabled) Messages.Send(mb, "OnEnable");
-            }
+            foreach (var c in made) if (c is MonoBehaviour) Messages.Wake((MonoBehaviour)c);
             return go;
         }
     }
