@@ -309,9 +309,10 @@ public class GameOverPopup : MonoBehaviour, FSingleTouchableInterface, FCaptured
         Chartboost.didDisplayInterstitial += this.didDisplayInterstitial;
     }
 
-    // The timer and the handlers subscribed in Awake go with the popup's object.
+    // The timer, the handlers subscribed in Awake, the container and the touch target go with the popup's object.
     private void OnDestroy()
     {
+        Close();
         livestimer.Stop();
         EventManager.Instance.OnEnterBackGround -= HandleOnEnterBackGround;
         EventManager.Instance.OnEnterForeGround -= HandleOnEnterForeGround;

@@ -47,6 +47,25 @@ public class ConsoleTests
     }
 
     [Fact]
+    public void KeyThreeAtGameOverLeavesNoOverlayAndATapStartsTheNewPage()
+    {
+        using var web = new LocalWeb();
+        var play = new Play(before: () => { DriveTests.Quiet(); DevBuild(); });
+        DriveTests.Right(play);
+        DriveTests.Crash(play);
+        play.Wait(1.1f);
+        var first = global::Main.Instance.Gamepage;
+        Key(KeyCode.Q);
+        Key(KeyCode.Alpha3);
+        Assert.True(LocalWeb.Until(play, () => Play.Field<GameObject>(global::Main.Instance, "currentPage") != first));
+        play.Wait(0.5f);
+        Assert.DoesNotContain("bgblack.png", play.Sprites());
+        DriveTests.Left(play);
+        play.Wait(1f);
+        Assert.NotEqual("0", DriveTests.Score(play));
+    }
+
+    [Fact]
     public void BothCornersTouchedOpenTheConsoleAndATouchedRowRunsItsCommand()
     {
         using var web = new LocalWeb();
