@@ -309,7 +309,8 @@ public class GameOverPopup : MonoBehaviour, FSingleTouchableInterface, FCaptured
         Chartboost.didDisplayInterstitial += this.didDisplayInterstitial;
     }
 
-    // The timer, the handlers subscribed in Awake, the container and the touch target go with the popup's object.
+    // The timer, the handlers subscribed in Awake, the container and the touch target go with the
+    // popup's object.
     private void OnDestroy()
     {
         Close();
