@@ -44,8 +44,8 @@ public class ThrowableComponent : MonoBehaviour {
         float h = Mathf.Sin(it * Mathf.PI);
         // Ground travel is linear across all bounces: halfway through bounce 2 of 2 it is 75% of
         // the way.
-        float vx = Mathf.Lerp(from.x, to.x, (current_bounce + it) / (float)numbounce);
-        float vy = Mathf.Lerp(from.y, to.y, (current_bounce + it) / (float)numbounce);
+        float vx = Mathf.Lerp(from.x, to.x, (current_bounce + it) / numbounce);
+        float vy = Mathf.Lerp(from.y, to.y, (current_bounce + it) / numbounce);
         // Height goes into z, which the sprite components add to y on screen.
         float vz = current_height + height * h;
         gameObject.transform.position = new Vector3(vx, vy, vz);
